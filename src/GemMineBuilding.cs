@@ -1,0 +1,11 @@
+using UnityEngine;
+using WelbeVel;
+using WelbeVel.Utility;
+
+public class GemMineBuilding
+{
+    public GemMineBuilding()
+    {
+
+    }
+}

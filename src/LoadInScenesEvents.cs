@@ -1,0 +1,76 @@
+using BehaviorDesigner.Runtime;
+using UnityEngine;
+
+/// <summary>
+/// A static event relay; each call does nothing when it has no subscribers.
+/// </summary>
+public class LoadInScenesEvents : MonoBehaviour
+{
+    public delegate void GenericDelegate<T>(T item);
+
+    public static event GenericDelegate<int> SetCampaign;
+
+    public static event GenericDelegate<int> SetMission;
+
+    public static event GenericDelegate<SharedInt> SetDifficulty;
+
+    public delegate void Event();
+
+    public static event Event loadNextMission;
+
+    public static event Event restartMission;
+
+    /// <summary>
+    /// Runs the Campain event
+    /// </summary>
+    /// <param name="value"></param>
+    public static void Campain(int value)
+    {
+        if (SetCampaign != null)
+        {
+            SetCampaign(value);
+        }
+    }
+
+    /// <summary>
+    /// Run the mission event
+    /// </summary>
+    /// <param name="value"></param>
+    public static void Mission(int value)
+    {
+        if (SetMission != null)
+        {
+            SetMission(value);
+        }
+    }
+
+    /// <summary>
+    /// Runs the difficulty event
+    /// </summary>
+    /// <param name="value"></param>
+    public static void Difficulty(int value)
+    {
+        if (SetDifficulty != null)
+        {
+            // The int converts to a Behavior Designer SharedInt through the implicit conversion
+            // that library provides.
+            SetDifficulty(value);
+        }
+    }
+
+    public static void NextMission()
+    {
+        if (loadNextMission != null)
+        {
+            loadNextMission();
+        }
+    }
+
+    public static void RestartLevel()
+    {
+        if (restartMission != null)
+        {
+            restartMission();
+        }
+    }
+}

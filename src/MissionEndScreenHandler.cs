@@ -1,0 +1,32 @@
+using UnityEngine;
+
+/// <summary>
+/// Shows the win or fail screen object when the matching event is raised.
+/// </summary>
+public class MissionEndScreenHandler : MonoBehaviour
+{
+    public GameObject WinScreen;
+    public GameObject FailScreen;
+
+    void OnEnable()
+    {
+        EventManager.OnShowWinScreen += EventManager_OnShowWinScreen;
+        EventManager.OnShowFailScreen += EventManager_OnShowFailScreen;
+    }
+
+    private void OnDisable()
+    {
+        EventManager.OnShowWinScreen -= EventManager_OnShowWinScreen;
+        EventManager.OnShowFailScreen -= EventManager_OnShowFailScreen;
+    }
+
+    void EventManager_OnShowWinScreen()
+    {
+        WinScreen.SetActive(true);
+    }
+
+    void EventManager_OnShowFailScreen()
+    {
+        FailScreen.SetActive(true);
+    }
+}

@@ -1,0 +1,71 @@
+using DG.Tweening;
+using I2.Loc;
+using UnityEngine;
+using WelbeVel.Tools;
+
+namespace WelbeVel.DailyReward
+{
+    /// <summary>
+    /// Gives gold using an amount rolled when the cycle is generated.
+    /// </summary>
+    public class GoldReward : RewardBase
+    {
+        #region Variables
+
+        [Header("Gold Reward")]
+        [SerializeField]
+        [TermsPopup]
+        protected string _name = "Daily Rewards/Daily Rewards Title";
+
+        [SerializeField]
+        protected Sprite _icon;
+
+        [Header("Amount")]
+        public MinMaxInt AmountMinMax;
+
+        public int RewardPriority;
+
+        #endregion
+
+        public override string Name
+        {
+            get { return I2.Loc.ScriptLocalization.Get(_name); }
+        }
+
+        public override Sprite Icon
+        {
+            get { return _icon; }
+        }
+
+        public override float ImageScale
+        {
+            get { return 0.6f; }
+        }
+
+        public override bool CanGenerateRewards()
+        {
+            return true;
+        }
+
+        public override void ClaimReward(GeneratedRewardSaveData data, Vector3 UIWorldPos, System.Action callBack)
+        {
+            FeedBackManager.spawnFeedback(new FeedBackInfo().setType(FeedBackInfo.FeedBackType.Gold).setStartPosition(UIWorldPos).setSpeed(40).setAmount((ulong)data.ItemAmount).setCurveLeft().setCurveOffsetX(5).setCurveOffsetY(3).setSpread(0).setLimitFeedback(true).setLimitAmount(20).setTimeBetweenDeploy(0.1f));
+            // The callback waits 1 second, so the claim finishes after the feedback starts.
+            DOVirtual.DelayedCall(1, callBack.Invoke);
+        }
+        
+        public override GeneratedRewardSaveData GenerateRewards()
+        {
+            GeneratedRewardSaveData data = new GeneratedRewardSaveData()
+            {
+                id = id,
+                ItemAmount = Random.Range(AmountMinMax.Min, AmountMinMax.Max)
+            };
+
+            // For example, amount 150 with RewardPriority 2 gives 300.
+            data.RewardPriority = data.ItemAmount * RewardPriority;
+
+            return data;
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using DG.Tweening;
+using UnityEngine;
+
+namespace WelbeVel.MoreGames
+{
+    public class TweenRotate : MonoBehaviour
+    {
+        public float Speed;
+        public TweenRotationDirection direction;
+
+        /// <summary>
+        /// One full turn every Speed seconds, repeating forever and ignoring timeScale; needs a
+        /// RectTransform.
+        /// </summary>
+        private void OnEnable()
+        {
+            (transform as RectTransform).DORotate(new Vector3(0, 0, (direction == TweenRotationDirection.CW) ? -360 : 360),Speed, RotateMode.FastBeyond360).SetLoops(-1, LoopType.Incremental).SetEase(Ease.Linear).SetUpdate(true);
+        }
+    }
+}

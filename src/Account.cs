@@ -263,11 +263,11 @@ public class Account : Singleton<Account>
     /// </summary>
     public virtual bool PurchaseItem(int value, CurrencyType currencyType)
     {
-        var currency = currencyType == CurrencyType.Soft ? Account.Instance.SoftCurrency : Account.Instance.HardCurrency;
+        var currency = currencyType == CurrencyType.SoftCurrency ? Account.Instance.SoftCurrency : Account.Instance.HardCurrency;
         var test = currency - value;
         if (test < 0)
         {
-            if (currencyType == CurrencyType.Hard)
+            if (currencyType == CurrencyType.HardCurrency)
             {
                 var message = I2.Loc.ScriptLocalization.Get("Messages/Not Enough Gold Message");
                 if (string.IsNullOrEmpty(message))
@@ -308,7 +308,7 @@ public class Account : Singleton<Account>
         }
         else
         {
-            if (currencyType == CurrencyType.Hard)
+            if (currencyType == CurrencyType.HardCurrency)
             {
                 // Clamping at 0 keeps the balance non-negative even if value is negative or the
                 // stored balance changed.
@@ -430,7 +430,7 @@ public class Account : Singleton<Account>
 
             SecurePlayerPrefs.SetInt("CurrentCommandorIndex", _currentCommandorIndex);
             // Commander unlocks are stored as an XML-serialized list of ints.
-            SecurePlayerPrefs.SetString("UnlockedCommandors", SerializeToString.XmlSerializeToString<List<int>>(_unlockedCommandors));
+            SecurePlayerPrefs.SetString("UnlockedCommandors", SerializeToString.XmlSerializeToString(_unlockedCommandors));
             SecurePlayerPrefs.SetString("CurrentFlag", _currentFlag);
 
             for (int i = 0; i < Enum.GetValues(typeof(SpecialType)).Length; i++)

@@ -2,7 +2,6 @@ using UnityEngine;
 using Pathfinding;
 using WelbeVel;
 using DG.Tweening;
-using WelbeVel.Damage;
 using BehaviorDesigner.Runtime;
 using WelbeVel.Utility;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using WelbeVel;
 using DG.Tweening;
-using WelbeVel.Damage;
 using WelbeVel.Utility;
 
 public class AllyHealth : DestroyFxHealth {
@@ -32,7 +31,7 @@ public class AllyHealth : DestroyFxHealth {
 
         if (destroyed != null)
         {
-            destroyed();
+            destroyed.Invoke();
         }
     }
 

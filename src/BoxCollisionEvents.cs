@@ -10,7 +10,7 @@ public class BoxCollisionEvents : MonoBehaviour
     {
         if (OnCollision != null)
         {
-            OnCollision(other, true);
+            OnCollision.Invoke(other, true);
         }
     }
 
@@ -18,7 +18,7 @@ public class BoxCollisionEvents : MonoBehaviour
     {
         if (OnCollision != null)
         {
-            OnCollision(other, false);
+            OnCollision.Invoke(other, false);
         }
     }
 }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using WelbeVel.GamePlay;
 
 public class ControlPicker : MonoBehaviour
 {

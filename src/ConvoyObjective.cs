@@ -1,5 +1,4 @@
 using UnityEngine;
-using WelbeVel.Story;
 using System.Collections.Generic;
 using DarkTonic.MasterAudio;
 using DG.Tweening;

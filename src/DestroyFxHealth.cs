@@ -28,7 +28,7 @@ public class DestroyFxHealth : Health
         }
     }
 
-    protected virtual void PlayDeathShaderFx(float duration, float endValue = 1f)
+    protected virtual void PlayDeathShaderFx(float duration = 8f, float endValue = 1f)
     {
         GetComponent<CharacterShip>().enabled = false;
         TrackMovement track = GetComponent<TrackMovement>();
@@ -121,7 +121,7 @@ public class DestroyFxHealth : Health
             {
                 fireables[i].enabled = false;
                 Fireable fire = fireables[i];
-                for (int j = 0; j < fire.Guns.Length; j++)
+                for (int j = 0; j < fire.Guns.Count; j++)
                 {
                     Gun gun = fire.Guns[j];
                     if (gun != null)

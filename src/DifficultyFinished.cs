@@ -1,5 +1,4 @@
 using UnityEngine;
-using WelbeVel.UI.iOS;
 using BehaviorDesigner.Runtime;
 
 /// <summary>

@@ -94,8 +94,8 @@ public class EnemyFireable : Fireable {
 
     private Vector3 GetProjectedPosition(DifficultyType type)
     {
-        // The projection is worked out again at most once a second; Easy never projects.
-        if (type == DifficultyType.Easy || projectTime + 1.0f > Time.time) {
+        // The projection is worked out again at most once a second; Normal never projects.
+        if (type == DifficultyType.Normal || projectTime + 1.0f > Time.time) {
             return projectedPosition;
         }
         if (player == null) {

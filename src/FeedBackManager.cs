@@ -40,8 +40,8 @@ public class FeedBackManager : MonoBehaviour
     //------------------------------------
     public static void spawnFeedback(FeedBackInfo info)
     {
-        // NaN spawns nothing and credits nothing.
-        if (info.Type == FeedBackInfo.FeedBackType.NaN)
+        // None spawns nothing and credits nothing.
+        if (info.Type == FeedBackInfo.FeedBackType.None)
         {
             //---- Do nothing.
         }

@@ -86,7 +86,7 @@ public class PaidSpin : DailySpin
         ItemClaimed(CurrentItem); 
 
         if(SpinWheelComplete != null)
-            SpinWheelComplete();
+            SpinWheelComplete.Invoke();
 
         if (OnSpinComplete != null)
             OnSpinComplete(this);

@@ -130,9 +130,9 @@ public class PlayerFireable : Fireable
             if (curTarget != null)
             {
                 Vector3 pos = curTarget.position;
-                // Lead aim only on VeryHard; other difficulties fire at the target's current
+                // Lead aim only on Veteran; other difficulties fire at the target's current
                 // position.
-                if(difficulty == DifficultyType.VeryHard)
+                if(difficulty == DifficultyType.Veteran)
                 {
                     pos = GetProjectedPosition();
                 }

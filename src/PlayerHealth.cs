@@ -72,7 +72,7 @@ public class PlayerHealth : DestroyFxHealth
             PlayDeath();
 
             if (destroyed != null)
-                destroyed();
+                destroyed.Invoke();
         }
     }
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using WelbeVel.RadioWaveCoreEX;
 
 public class PlayerSpawner : MonoBehaviour {
 

@@ -60,9 +60,20 @@ public class SetVehicleStats : MonoBehaviour {
         return MIN_ARMOR + (MAX_ARMOR - MIN_ARMOR) * factor;
     }
 
+    private float primaryDamage;
+
     public float GetPrimaryDamage(float factor)
     {
-        return MIN_PRIMARY_DAMAGE + (MAX_PRIMARY_DAMAGE - MIN_PRIMARY_DAMAGE) * factor;
+        primaryDamage = MIN_PRIMARY_DAMAGE + (MAX_PRIMARY_DAMAGE - MIN_PRIMARY_DAMAGE) * factor;
+        return primaryDamage;
+    }
+
+    /// <summary>
+    /// The primary damage that the stats were last set up with.
+    /// </summary>
+    public float GetPrimaryDamage()
+    {
+        return primaryDamage;
     }
 
     public float GetAutomaticDamage(float factor)

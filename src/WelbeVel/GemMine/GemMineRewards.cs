@@ -5,7 +5,6 @@ using UnityEngine.Events;
 using WelbeVel.IAP;
 using WelbeVel.IAP.UI;
 using WelbeVel.Serialize;
-using WelbeVel.Static;
 using WelbeVel.UI;
 
 namespace WelbeVel.GemMine
@@ -25,7 +24,7 @@ namespace WelbeVel.GemMine
         [IAPProductsName]
         [Header("IAP")]
         public string ProductId;
-        protected Products.IAPProduct _product;
+        protected IAP.Products.IAPProduct _product;
 
         [Header("Buttons")]
         public UIButton VideoAdButton;

@@ -1,7 +1,6 @@
 using DG.Tweening;
 using UnityEngine;
  
-using WelbeVel.Static;
 using WelbeVel.Tools;
  
 

@@ -209,7 +209,7 @@ namespace WelbeVel.LoadingScreen
             }
         }
 
-        public void LoadFake(Action cb, bool forceAd = false)
+        public void LoadFake(Action cb = null, bool forceAd = false)
         {
             FakeLoad = 0;
 

@@ -468,9 +468,9 @@ namespace WelbeVel.IAP.SpecialOffers
     {
         public DayOfWeek Week;
         public bool CustomTime;
-        [DisplayTime(day: true, hours: true, minutes: true, seconds: false)]
+        [DisplayTime(showDays: true, showHours: true, showMinutes: true, showSeconds: false)]
         public TimeInfo CountDownTime;
-        [DisplayTime(day: true, hours: true, minutes: true, seconds: false)]
+        [DisplayTime(showDays: true, showHours: true, showMinutes: true, showSeconds: false)]
         public TimeInfo NextOfferDelay;
 
         /// <summary>

@@ -40,7 +40,7 @@ namespace BehaviorDesigner.Runtime.Tasks.Movement {
                         var script = (EnemyFireable)fireable;
                         var transform = Target.Value.transform;
 
-                        var box = transform.GetComponent<TelveVan.BoundsBox.BoundsBox>();
+                        var box = transform.GetComponent<ZenmerexGame.BoundsBox.BoundsBox>();
 
                         // Aims at the BoundsBox point closest to the target's own position, or at
                         // that position when there is no BoundsBox.

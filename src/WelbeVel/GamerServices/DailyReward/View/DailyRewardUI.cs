@@ -112,7 +112,7 @@ namespace WelbeVel.GamerServices.DailyReward.View
                 // claimed; later days are locked.
                 if (model.RewardClaimed(i))
                 {
-                    dailyCards[i].SetButtonState(RewardState.Unlocked);
+                    dailyCards[i].SetButtonState(RewardState.UnLocked);
                 }
                 else if (day >= i)
                 {

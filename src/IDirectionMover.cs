@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface IDirectionMover
+{
+	Vector3 Direction { get; set; }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public interface IFireLoad
+{
+	bool IsFiring { get; }
+	void Use(Transform target);
+}

@@ -1,0 +1,10 @@
+using System;
+
+public interface IShowAd
+{
+	event Action OnCloseCallBack;
+	event Action OnFailCallBack;
+	void Preload();
+	void ClearCloseCallBack();
+	void ClearFailCallBack();
+}

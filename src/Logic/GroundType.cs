@@ -1,0 +1,9 @@
+namespace Logic
+{
+    public enum GroundType
+    {
+        Bunker,
+        Artillery,
+        AntiAir
+    }
+}

@@ -1,0 +1,12 @@
+public enum PickupType
+{
+	Gold,
+	Cash,
+	Repair,
+	Airstrike,
+	Flamethrower,
+	Torpedo,
+	Missile,
+	Speed,
+	DamageIncrease
+}

@@ -1,0 +1,9 @@
+public enum ProjectileType
+{
+	NaN,
+	None,
+	MachineGun,
+	FlakCannon,
+	HomingMissile,
+	Flamethrower
+}

@@ -1,0 +1,5 @@
+public enum SpawnType
+{
+	Single,
+	Wave
+}

@@ -1,0 +1,8 @@
+public enum SpecialType
+{
+	Airstrike,
+	Flamethrower,
+	Repair,
+	Torpedo,
+	Missile
+}

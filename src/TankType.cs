@@ -1,0 +1,7 @@
+public enum TankType
+{
+	LightTank,
+	MediumTank,
+	HeavyTank,
+	TankDestroyer
+}

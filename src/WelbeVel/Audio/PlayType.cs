@@ -1,0 +1,8 @@
+namespace WelbeVel.Audio
+{
+    public enum PlayType
+    {
+        InOrder,
+        Random
+    }
+}

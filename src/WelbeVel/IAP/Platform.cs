@@ -1,0 +1,9 @@
+namespace WelbeVel.IAP
+{
+    public enum Platform
+    {
+        Android,
+        Iphone,
+        WindowsPhone
+    }
+}

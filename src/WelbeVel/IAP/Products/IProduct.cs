@@ -1,0 +1,8 @@
+namespace WelbeVel.IAP.Products
+{
+    public interface IProduct
+    {
+        string ID { get; set; }
+        void Initialize();
+    }
+}

@@ -1,0 +1,9 @@
+namespace WelbeVel.IO
+{
+    public enum IOState
+    {
+        None,
+        Loading,
+        Saving
+    }
+}

@@ -1,0 +1,8 @@
+namespace WelbeVel.MiniGames.Treasury
+{
+    public interface IRarity
+    {
+        int Rarity { get; }
+        int Weight { get; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace WelbeVel.MoreGames
+{
+    public enum TweenRotationDirection
+    {
+        CW,
+        CCW
+    }
+}

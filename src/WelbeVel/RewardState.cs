@@ -1,0 +1,11 @@
+namespace WelbeVel
+{
+    public enum RewardState
+    {
+        None,
+        Locked,
+        UnLocked,
+        Collected,
+        Current
+    }
+}

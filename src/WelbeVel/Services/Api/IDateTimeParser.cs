@@ -1,0 +1,9 @@
+using System;
+
+namespace WelbeVel.Services.Api
+{
+    public interface IDateTimeParser
+    {
+        DateTime ParseDate(string resource);
+    }
+}

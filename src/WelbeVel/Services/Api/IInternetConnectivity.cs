@@ -1,0 +1,9 @@
+using System;
+
+namespace WelbeVel.Services.Api
+{
+    public interface IInternetConnectivity : IDisposable
+    {
+        bool HasInternetConnectivity();
+    }
+}

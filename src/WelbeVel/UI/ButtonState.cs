@@ -1,0 +1,10 @@
+namespace WelbeVel.UI
+{
+    public enum ButtonState
+    {
+        None,
+        DisableButton,
+        SelectButton,
+        HideButton
+    }
+}

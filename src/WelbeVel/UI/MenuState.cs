@@ -1,0 +1,8 @@
+namespace WelbeVel.UI
+{
+    public enum MenuState
+    {
+        Open,
+        Close
+    }
+}

@@ -1,0 +1,5 @@
+public enum eMyAdsTypes
+{
+	VIDEO,
+	INTERSTITIAL
+}

@@ -1,0 +1,27 @@
+using System;
+using System.IO;
+using UnityEngine;
+using UnityStandIn;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Each test starts from a fresh engine: no objects, no scenes but the game's, empty saves.
+/// </summary>
+public abstract class EngineTest : IDisposable
+{
+    protected EngineTest()
+    {
+        Runner.Reset();
+        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+        GameScenes.Register();
+    }
+
+    public void Dispose()
+    {
+        Runner.Reset();
+    }
+
+    protected static bool Logged(string text) => Runner.Logs.Exists(l => l.Contains(text));
+}

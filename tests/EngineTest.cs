@@ -18,7 +18,7 @@ public abstract class EngineTest : IDisposable
         GameScenes.Register();
     }
 
-    public void Dispose()
+    public virtual void Dispose()
     {
         Runner.Reset();
     }

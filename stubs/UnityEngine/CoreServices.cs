@@ -50,7 +50,8 @@ namespace UnityEngine
         public static bool isEditor => false;
         public static bool isPlaying => true;
         public static RuntimePlatform platform => RuntimePlatform.Android;
-        public static string persistentDataPath { get; set; } = Path.Combine(Path.GetTempPath(), "UnityStandIn", "persistent");
+        static string dataPath = Path.Combine(Path.GetTempPath(), "UnityStandIn", "persistent");
+        public static string persistentDataPath { get => Directory.CreateDirectory(dataPath).FullName; set => dataPath = value; }
         public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
 
         public static void OpenURL(string url)
@@ -138,7 +139,7 @@ namespace UnityEngine
         public static void InitState(int seed) => rng = new System.Random(seed);
         public static int Range(int minInclusive, int maxExclusive) => minInclusive >= maxExclusive ? minInclusive : rng.Next(minInclusive, maxExclusive);
         public static float Range(float minInclusive, float maxInclusive) => minInclusive + (maxInclusive - minInclusive) * value;
-        public static float value => (float)(rng.Next(0, 1 << 24 + 1) / (double)(1 << 24));
+        public static float value => (float)(rng.Next(0, (1 << 24) + 1) / (double)(1 << 24));
 
         public static Vector3 insideUnitSphere
         {

@@ -71,8 +71,7 @@ namespace WelbeVel.TimeTools
         {
             if (_timeProtectorData == null)
             {
-                // Read with plain PlayerPrefs but written with SecurePlayerPrefs.
-                _timeProtectorData = SerializeToString.XmlDeserializeFromString<TimeProtectorData>(PlayerPrefs.GetString("ProtectorTimeData", string.Empty));
+                _timeProtectorData = SerializeToString.XmlDeserializeFromString<TimeProtectorData>(SecurePlayerPrefs.GetString("ProtectorTimeData", string.Empty));
 
                 if (_timeProtectorData == null)
                 {

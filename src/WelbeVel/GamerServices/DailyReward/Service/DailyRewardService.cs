@@ -13,6 +13,8 @@ namespace WelbeVel.GamerServices.DailyReward.Service
         private const string REWARDED_DAY_PREFIX = "REWARDED_DAY_PREFIX";
         private const string LAST_REWARDED_TIME_PREFIX = "LAST_REWARDED_TIME_PREFIX";
 
+        public static string ConnectivityUrl = "http://google.com";
+
         private ILoadSave loadSave;
 
         public ILoadSave LoadSave
@@ -63,7 +65,7 @@ namespace WelbeVel.GamerServices.DailyReward.Service
         {
             // Only the first 80 characters are read, so the check depends on the marker appearing
             // that early in the page.
-            string html = GetHtmlFromUrl("http://google.com");
+            string html = GetHtmlFromUrl(ConnectivityUrl);
 
             if(html == string.Empty)
             {

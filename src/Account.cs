@@ -100,10 +100,8 @@ public class Account : Singleton<Account>
         }
         set
         {
-            // The key is written with the previous value, before the field is updated; Save stores
-            // the current one.
-            PlayerPrefs.SetInt("RotateControls", (int)_rotateControls);
             _rotateControls = value;
+            PlayerPrefs.SetInt("RotateControls", (int)_rotateControls);
             AccountChanged();
         }
     }
@@ -120,8 +118,8 @@ public class Account : Singleton<Account>
         }
         set
         {
-            PlayerPrefs.SetInt("AutoAim", _autoaim ? 1 : 0);
             _autoaim = value;
+            PlayerPrefs.SetInt("AutoAim", _autoaim ? 1 : 0);
             AccountChanged();
         }
     }
@@ -138,8 +136,8 @@ public class Account : Singleton<Account>
         }
         set
         {
-            PlayerPrefs.SetInt("MovementControls", (int)_movementControls);
             _movementControls = value;
+            PlayerPrefs.SetInt("MovementControls", (int)_movementControls);
             AccountChanged();
         }
     }
@@ -167,6 +165,7 @@ public class Account : Singleton<Account>
         set
         {
             _currentShipIndex = value;
+            SaveShipIndex();
             AccountChanged();
         }
     }

@@ -88,6 +88,8 @@ namespace UnityEngine.SceneManagement
         public static AsyncOperation UnloadSceneAsync(Scene scene)
         {
             if (!scene.isLoaded) return null;
+            // As in Unity, a scene being unloaded no longer counts as loaded; its objects live until the unload runs.
+            scene.data.loaded = false;
             var op = new SceneOp { unload = scene.data, progress = 0.9f };
             ops.Add(op);
             return op;

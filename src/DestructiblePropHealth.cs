@@ -42,7 +42,7 @@ public class DestructiblePropHealth : Health {
 		if (PropDestroyed != null)
 			PropDestroyed.SetActive (false);
 
-		// Collected after the destroyed model is activated so its particle systems are included.
-		destroyFX = GetComponentsInChildren<ParticleSystem>();
+		// Inactive ones included, so the hidden destroyed model's particle systems are collected.
+		destroyFX = GetComponentsInChildren<ParticleSystem>(true);
 	}
 }

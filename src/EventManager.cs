@@ -506,15 +506,15 @@ public class EventManager {
 
     public static event GenericDelegate<Action<int>> OnMovementControlSetup;
     public static void GetMovementControl(Action<int> callback) {
-        if(OnRequestRotateControlSetup != null)
+        if(OnMovementControlSetup != null)
             OnMovementControlSetup(callback);
         else
-            callback(1);    //If this environment does not support camera control, simply return the only movement control
+            callback(1);    //If this environment does not support movement control, simply return the only movement control
     }
 
     public static event GenericDelegate<int> OnMovementSetupChanged;
     public static void SetMovementControl(int controls) {
-        if(OnRotateControlSetupChanged != null)
+        if(OnMovementSetupChanged != null)
             OnMovementSetupChanged(controls);
     }
 

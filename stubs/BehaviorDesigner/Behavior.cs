@@ -38,7 +38,7 @@ namespace BehaviorDesigner.Runtime
             }
         }
 
-        public SharedVariable GetVariable(string name) => variables.TryGetValue(name, out var v) ? v : null;
+        public SharedVariable GetVariable(string name) { InheritVariables(); return variables.TryGetValue(name, out var v) ? v : null; }
 
         public void SetVariable(string name, SharedVariable item)
         {

@@ -21,9 +21,20 @@ namespace UnityEngine
             Runner.OnReset += () =>
             {
                 touching.Clear();
+                ignoredLayers.Clear();
                 gravity = new Vector3(0f, -9.81f, 0f);
             };
         }
+
+        static readonly HashSet<(int, int)> ignoredLayers = new HashSet<(int, int)>();
+
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        {
+            if (ignore) ignoredLayers.Add((Math.Min(layer1, layer2), Math.Max(layer1, layer2)));
+            else ignoredLayers.Remove((Math.Min(layer1, layer2), Math.Max(layer1, layer2)));
+        }
+
+        public static bool GetIgnoreLayerCollision(int layer1, int layer2) => ignoredLayers.Contains((Math.Min(layer1, layer2), Math.Max(layer1, layer2)));
 
         static bool InMask(Component c, int mask) => (mask & (1 << c.gameObject.layer)) != 0;
 
@@ -201,7 +212,7 @@ namespace UnityEngine
                 {
                     Collider b = cols[j];
                     Rigidbody rb = b.attachedRigidbody;
-                    if (ra == null && rb == null || ra == rb) continue;
+                    if (ra == null && rb == null || ra == rb || GetIgnoreLayerCollision(a.gameObject.layer, b.gameObject.layer)) continue;
                     bool trigger = a.isTrigger || b.isTrigger;
                     bool dynA = ra != null && !ra.isKinematic, dynB = rb != null && !rb.isKinematic;
                     if (!trigger && !dynA && !dynB) continue;

@@ -47,7 +47,7 @@ namespace WelbeVel.Garage
         protected override void Start()
         {
             // Base
-            _currentItemIndex = Account.Instance.CurrentShipIndex;
+            _currentItemIndex = Database.Instance.Tanks.GetRange(0, Mathf.Min(Account.Instance.CurrentShipIndex, Database.Instance.Tanks.Count)).FindAll(t => t.ShopItem).Count;
             // The stored index is written to _currentItemIndex before base.Start spawns the items,
             // so the first ShowItem opens on the last ship the player viewed.
             base.Start();
@@ -102,8 +102,8 @@ namespace WelbeVel.Garage
         protected override List<GaragePlayer> SpawnShopItems()
         {
             List<GaragePlayer> list = new List<GaragePlayer>();
-            // Only tanks flagged ShopItem are spawned, so an index into Items is not an index into
-            // Database.Instance.Tanks.
+            // Only tanks flagged ShopItem are spawned; ShowItem and Start map between an index into
+            // Items and one into Database.Instance.Tanks.
             List<Database.Tank> items = Database.Instance.Tanks;
 
             // Get ships
@@ -157,7 +157,7 @@ namespace WelbeVel.Garage
             }
             
             // Set Index
-            Account.Instance.CurrentShipIndex = index;
+            Account.Instance.CurrentShipIndex = Database.Instance.Tanks.FindIndex(t => t.ID == garagePlayer.ShipID);
         }
 
         protected void SetPurchaseButtons()

@@ -162,8 +162,8 @@ public class DefendTerritoryObjective : MonoBehaviour
             territoryTriggers[i].OnTriggerExitEvent += ExitTrigger;
         }
 
-        // Runs one spawn check immediately. It only spawns if SPAWN_RATE_EASY seconds have passed
-        // since the last spawn.
+        // Runs one spawn check immediately. It only spawns if the difficulty's spawn rate in seconds
+        // has passed since the last spawn.
         UpdateSpawns();
     }
 
@@ -228,10 +228,10 @@ public class DefendTerritoryObjective : MonoBehaviour
         currentWeight -= spawnedEnemyData[index].EnemyWeight;
         spawnedEnemyData.RemoveAt(index);
 
-        // If more than SPAWN_RATE_EASY seconds have passed since the last spawn, a kill restarts
+        // If more than the spawn rate in seconds has passed since the last spawn, a kill restarts
         // the spawn interval. This stops a replacement from appearing on the same frame as the
         // kill.
-        if (Time.time - lastSpawnTime > SPAWN_RATE_EASY)
+        if (Time.time - lastSpawnTime > enemySpawnRate)
             lastSpawnTime = Time.time;
 
         if (defendComplete && currentWeight == 0)
@@ -299,9 +299,8 @@ public class DefendTerritoryObjective : MonoBehaviour
             return;
         if (currentWeight >= MaxWeight)
             return;
-        // Spawns are always spaced at least SPAWN_RATE_EASY (14) seconds apart. enemySpawnRate is
-        // set by difficulty but is not used here.
-        if (Time.time - lastSpawnTime < SPAWN_RATE_EASY)
+        // Spawns are spaced at least the difficulty's spawn rate (14, 10 or 6 seconds) apart.
+        if (Time.time - lastSpawnTime < enemySpawnRate)
             return;
 
         // Keeps only the heaviest spawn types that still fit in the remaining budget. For example,

@@ -2,7 +2,8 @@ using BehaviorDesigner.Runtime;
 using UnityEngine;
 
 /// <summary>
-/// A static event relay; each call does nothing when it has no subscribers.
+/// The relay a menu button calls for the selection; each choice also goes out through
+/// EventManager's Set* events.
 /// </summary>
 public class LoadInScenesEvents : MonoBehaviour
 {
@@ -24,8 +25,9 @@ public class LoadInScenesEvents : MonoBehaviour
     /// Runs the Campain event
     /// </summary>
     /// <param name="value"></param>
-    public static void Campain(int value)
+    public void Campain(int value)
     {
+        EventManager.SetCampain(value);
         if (SetCampaign != null)
         {
             SetCampaign(value);
@@ -36,8 +38,9 @@ public class LoadInScenesEvents : MonoBehaviour
     /// Run the mission event
     /// </summary>
     /// <param name="value"></param>
-    public static void Mission(int value)
+    public void Mission(int value)
     {
+        EventManager.SetMission(value);
         if (SetMission != null)
         {
             SetMission(value);
@@ -48,8 +51,9 @@ public class LoadInScenesEvents : MonoBehaviour
     /// Runs the difficulty event
     /// </summary>
     /// <param name="value"></param>
-    public static void Difficulty(int value)
+    public void Difficulty(int value)
     {
+        EventManager.SetDifficulty(value);
         if (SetDifficulty != null)
         {
             // The int converts to a Behavior Designer SharedInt through the implicit conversion

@@ -192,10 +192,10 @@ public class Mission : MonoBehaviour
 
     void StartCurrentObjective()
     {
-        Objectives[CurrentObjectiveIndex].Begin(ref globalObjective);
-
         Objectives[CurrentObjectiveIndex].ObjectiveSuccess += OnObjectiveSuccess;
         Objectives[CurrentObjectiveIndex].ObjectiveFail += OnObjectiveFail;
+
+        Objectives[CurrentObjectiveIndex].Begin(ref globalObjective);
     }
 
     /// <summary>

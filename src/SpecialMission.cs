@@ -183,10 +183,10 @@ public class SpecialMission : MonoBehaviour
 
 	void StartCurrentObjective()
 	{
-		Objectives[CurrentObjectiveIndex].Begin(ref globalObjective);
-
 		Objectives[CurrentObjectiveIndex].ObjectiveSuccess += OnObjectiveSuccess;
 		Objectives[CurrentObjectiveIndex].ObjectiveFail += OnObjectiveFail;
+
+		Objectives[CurrentObjectiveIndex].Begin(ref globalObjective);
 	}
 
 	void OnObjectiveSuccess()

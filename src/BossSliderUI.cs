@@ -44,7 +44,7 @@ public class BossSliderUI : MonoBehaviour {
                 // Clamped so overheal or negative health keeps the bar within 0 to 1.
                 BossSlider.fillAmount = Mathf.Clamp01( _BossEnemyHealth.CurrentHealth / _BossEnemyHealth.StartHealth );
                 BossName.text = "Enemy Boss: " + _BossEnemy.Data.UIFriendlyName;
-                HideObject.SetActive(BossSlider.fillAmount == 0);
+                HideObject.SetActive(BossSlider.fillAmount > 0);
             } 
         }
 	}

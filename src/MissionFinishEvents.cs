@@ -82,9 +82,7 @@ public class MissionFinishEvents : MonoBehaviour
     /// </summary>
     public void MissionCompleteAnimationFinished()
     {
-        // Runs the local handler first, so the finish screen is filled before the global complete
-        // and win-screen events fire.
-        EventManager_OnMissionComplete();
+        // The finish screen is filled by this component's own EventManager.OnMissionComplete handler.
         EventManager.MissionComplete();
         EventManager.ShowWinScreen();
     }
@@ -94,9 +92,7 @@ public class MissionFinishEvents : MonoBehaviour
     /// </summary>
     public void MissionFailAnimationFinished()
     {
-        // Same order as on completion: the local fail handler runs before the global fail and
-        // fail-screen events.
-        EventManager_OnMissionFail();
+        // As on completion, the fail screen is filled by this component's own handler.
         EventManager.MissionFail();
         EventManager.ShowFailScreen();
     }

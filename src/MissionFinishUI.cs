@@ -196,8 +196,8 @@ public class MissionFinishUI : MonoBehaviour
                     CurrentCurrency.CashText.text = Account.Instance.SoftCurrency.ToString();
                     CurrentCurrency.GoldText.text = Account.Instance.HardCurrency.ToString();
 
-                    Account.Instance.HardCurrency += totalHard;
-                    Account.Instance.SoftCurrency += totalSoft;
+                    Account.Instance.HardCurrency += totalHard - _itemDropsGold;
+                    Account.Instance.SoftCurrency += totalSoft - _itemDropsMoney;
 
                     PulseEffect(CurrentCurrency, Account.Instance.SoftCurrency, Account.Instance.HardCurrency, (Speed * 4));
                 }
@@ -278,7 +278,8 @@ public class MissionFinishUI : MonoBehaviour
                     SetBarStats(RepairBar, Speed * 4, _repairCost, 0, true);
 
                     // The total adds the reward, bonus, pickups and units destroyed, minus
-                    // repairs. It is credited immediately, before any animation plays.
+                    // repairs. It is credited immediately, before any animation plays, less the
+                    // pickups, which Account credited as they were picked up.
                     int totalSoft = soft + softBonus + _itemDropsMoney - _repairCost + _unitsDestroyed;
                     int totalHard = hard + hardBonus + _itemDropsGold;
 
@@ -288,8 +289,8 @@ public class MissionFinishUI : MonoBehaviour
                     CurrentCurrency.CurrentGoldCount = Account.Instance.HardCurrency;
 
                    
-                    Account.Instance.HardCurrency += totalHard;
-                    Account.Instance.SoftCurrency += totalSoft;
+                    Account.Instance.HardCurrency += totalHard - _itemDropsGold;
+                    Account.Instance.SoftCurrency += totalSoft - _itemDropsMoney;
 
 
                     PulseEffect(CurrentCurrency, Account.Instance.SoftCurrency, Account.Instance.HardCurrency, (Speed * 5));

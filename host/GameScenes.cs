@@ -24,9 +24,14 @@ public static class GameScenes
         ServerTimeChecker.HostName = "127.0.0.1";
         ServerTimeChecker.Port = timeServer.DaytimePort;
         ServerTimeChecker.ConnectivityUrl = WelbeVel.GamerServices.DailyReward.Service.DailyRewardService.ConnectivityUrl = timeServer.PageUrl;
+        // So do the house ads' feed and the ad code's connectivity check.
+        HouseAds = HouseAds ?? new HouseAdsServer();
+        vg_interstitial.houseadslinkbanner = vg_interstitialingame.HouseAdsUrl = HouseAds.Url;
+        ShowAdWhenLoaded.ConnectivityUrl = timeServer.PageUrl;
     }
 
     static TimeServer timeServer;
+    public static HouseAdsServer HouseAds;
 
     /// <summary>
     /// Creates an inactive object, lets the caller add and set its components, then activates it,
@@ -87,7 +92,11 @@ public static class GameScenes
             Add<Database>(go, d => d.Tanks.Add(Tank("US_Sherman")));
             Add<LoadInScenes>(go);
             Add<AudioManager>(go, a => a.MasterMixer = new AudioMixer(Enum.GetNames(typeof(SoundType))));
+            Add<WelbeVel.Quality.QualityManager>(go);
             Add<IAPManager>(go);
+            Add<WelbeVel.IAP.UI.IAPMessage>(go);
+            Add<ChiefMediationHandler>(go);
+            Add<WelbeVel.Ads.VideoAdHandler>(go);
             Add<ServerTimeTool>(go);
             Add<ProtectedTime>(go);
             Build("LoadingScreen", BuildLoadingScreen, go.transform);

@@ -55,6 +55,8 @@ public class ShowAdWhenLoaded : MonoBehaviour, IShowAd
 			}
 	}
     
+    public static string ConnectivityUrl = "http://www.google.com";
+
     private bool HasInternetConnection()
     {
         WebClient client = null;
@@ -64,7 +66,7 @@ public class ShowAdWhenLoaded : MonoBehaviour, IShowAd
             client = new WebClient();
             // This blocks the calling thread until the request answers. Only WebException maps to
             // false; other exceptions propagate.
-            stream = client.OpenRead("http://www.google.com");
+            stream = client.OpenRead(ConnectivityUrl);
             Debug.Log("Internet Available");
             return true;
         }

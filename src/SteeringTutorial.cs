@@ -49,8 +49,7 @@ public class SteeringTutorial : UIPageSequence
             if(player.Rigidbody.velocity.z > 0  && DistanceChecker < 300)
             {
                 DistanceChecker += player.Rigidbody.velocity.z * Time.deltaTime;
-                // Rotation keeps firing until ShowRadar sets rotationDone, so repeat subscriptions
-                // are possible during that window.
+                // Rotation keeps firing until ShowRadar sets rotationDone; it subscribes only once.
                 if (!rotationDone && DistanceChecker > 50)
                 {
                     Rotation();
@@ -74,6 +73,8 @@ public class SteeringTutorial : UIPageSequence
 
     void Rotation()
     {
+        EventManager.OnYAccelerationChanged -= OnTilt;
+		EventManager.OnXAccelerationChanged -= OnTilt;
         EventManager.OnYAccelerationChanged += OnTilt;
 		EventManager.OnXAccelerationChanged += OnTilt;
 

@@ -26,9 +26,11 @@ public class vg_interstitialingame : MonoBehaviour {
 	public static string[] addcomarray;
 	public static int adcounter;
 
+	public static string HouseAdsUrl = "http://androidha.houseads.example";
+
 	void Awake() {
-		houseadslink = "http://androidha.houseads.example";
-		houseadslinkbanner = "http://androidha.houseads.example";
+		houseadslink = HouseAdsUrl;
+		houseadslinkbanner = HouseAdsUrl;
 		BundleId = vg_interstitial.GBundleId;
 	}
 

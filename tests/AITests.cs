@@ -28,7 +28,7 @@ public class AITests : EngineTest
     static Repeater Forever(Task child) => new Repeater { repeatForever = true, Children = { child } };
 
     // The mission scene's managers and the Database entries a LightTank and a ConvoyTruck spawn from.
-    static void Mission(float health = 200, float damage = 10)
+    internal static void Mission(float health = 200, float damage = 10)
     {
         new GameObject("LoadInScenes").AddComponent<LoadInScenes>();
         new GameObject("GameManager").AddComponent<GameManager>();
@@ -55,7 +55,7 @@ public class AITests : EngineTest
     }
 
     // A tank as its prefab holds it: the vehicle at the root, the agent with its tree on a child.
-    static T Rig<T>(GameObject go, ExternalBehaviorTree tree, bool ally = false) where T : EnemyTankAI
+    internal static T Rig<T>(GameObject go, ExternalBehaviorTree tree, bool ally = false) where T : EnemyTankAI
     {
         go.AddComponent<Rigidbody>().useGravity = false;
         go.AddComponent<BRIDAVEX.VehicleController>();

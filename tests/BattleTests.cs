@@ -55,7 +55,7 @@ public class BattleTests : EngineTest
     }
 
     // The player's tank: a body with a rigidbody and hull colliders under it, as a pickup expects.
-    static PlayerHealth PlayerTank(Vector3 at, int hulls = 1) => Unit<PlayerHealth>("Player", at, 100, go =>
+    internal static PlayerHealth PlayerTank(Vector3 at, int hulls = 1) => Unit<PlayerHealth>("Player", at, 100, go =>
     {
         go.tag = "Player";
         go.AddComponent<Rigidbody>().useGravity = false;

@@ -11,6 +11,8 @@ namespace UnityStandIn
         public static bool Ready = true;
         public static bool Finish = true;
         public static readonly List<string> Calls = new List<string>();
+
+        static AdsStandIn() { Runner.OnReset += () => { Ready = true; Finish = true; Calls.Clear(); }; }
     }
 }
 

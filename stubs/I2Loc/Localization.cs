@@ -37,7 +37,27 @@ namespace I2.Loc
         public static string Get(string term) => LocalizationManager.GetTranslation(term);
     }
 
-    public class Localize : MonoBehaviour { }
+    // Puts its term's translation into the Text beside it when enabled and on every language change, then raises LocalizeEvent.
+    public class Localize : MonoBehaviour
+    {
+        public string Term;
+        public UnityEngine.Events.UnityEvent LocalizeEvent = new UnityEngine.Events.UnityEvent();
+
+        void OnEnable()
+        {
+            LocalizationManager.OnLocalizeEvent += OnLocalize;
+            OnLocalize();
+        }
+
+        void OnDisable() => LocalizationManager.OnLocalizeEvent -= OnLocalize;
+
+        public void OnLocalize()
+        {
+            var text = GetComponent<UnityEngine.UI.Text>();
+            if (text != null) text.text = ScriptLocalization.Get(Term);
+            LocalizeEvent.Invoke();
+        }
+    }
 
     [AttributeUsage(AttributeTargets.Field)]
     public class TermsPopupAttribute : PropertyAttribute { }

@@ -22,5 +22,13 @@ namespace UnityEngine.Analytics
             Record("Transaction " + productId + " " + amount.ToString(CultureInfo.InvariantCulture) + " " + currency);
         public static void SetUserGender(Gender gender) => Record("SetUserGender " + gender);
         public static void SetUserBirthYear(int birthYear) => Record("SetUserBirthYear " + birthYear);
+        public static void CustomEvent(string customEventName, IDictionary<string, object> eventData) =>
+            Record("CustomEvent " + customEventName + string.Concat(System.Linq.Enumerable.Select(eventData, p => " " + p.Key + "=" + p.Value)));
+        internal static void ScreenVisit(string screenName) => Record("ScreenVisit " + screenName);
+    }
+
+    public static class AnalyticsEvent
+    {
+        public static void ScreenVisit(string screenName) => Analytics.ScreenVisit(screenName);
     }
 }

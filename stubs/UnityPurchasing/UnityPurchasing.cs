@@ -10,6 +10,8 @@ namespace UnityStandIn
     {
         public static bool PayNextPurchases;
         public static readonly Dictionary<string, ProductMetadata> Metadata = new Dictionary<string, ProductMetadata>();
+
+        static StoreStandIn() { Runner.OnReset += () => { PayNextPurchases = false; Metadata.Clear(); }; }
     }
 }
 

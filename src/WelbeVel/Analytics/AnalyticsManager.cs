@@ -15,6 +15,7 @@ namespace WelbeVel.Analytics
             if (string.IsNullOrEmpty(Name))
                 return;
 
+            UnityEngine.Analytics.Analytics.CustomEvent(Category, new System.Collections.Generic.Dictionary<string, object> { { "Name", Name } });
         }
 
         public static void Transaction(string productID, decimal amount, string currency)
@@ -36,7 +37,7 @@ namespace WelbeVel.Analytics
 
         public static void CreateScreen(string Name)
         {
-
+            AnalyticsEvent.ScreenVisit(Name);
         }
     }
 }

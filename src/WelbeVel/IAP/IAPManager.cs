@@ -231,11 +231,15 @@ namespace WelbeVel.IAP
             if (IAPProductsData == null || IAPProductsData.IAPProducts == null)
                 return;
 
+            var builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance());
             foreach(var productBase in IAPProductsData.IAPProducts)
             {
                 if (productBase == null)
                     continue;
+
+                builder.AddProduct(productBase.GlobalPlatformId, productBase.productType, GetIDs(productBase.platformIds));
             }
+            UnityPurchasing.Initialize(this, builder);
 		}
 
         protected IDs GetIDs(PlatformId[] IAPIds)
@@ -337,6 +341,7 @@ namespace WelbeVel.IAP
 
         public void OnPurchaseFailed(UnityEngine.Purchasing.Product product, PurchaseFailureReason failureReason)
         {
+            FailPurchaseProduct("OnPurchaseFailed: FAIL. " + failureReason, Array.Find(IAPProductsData.IAPProducts, p => p.GlobalPlatformId == product.definition.id));
         }
 
         public void OnInitialized(IStoreController controller, IExtensionProvider extensions)

@@ -152,6 +152,7 @@ namespace WelbeVel.LoadingScreen
             // the overlay closes after 0.1 s instead of 2 s.
             if (lastAd + 180 < Time.realtimeSinceStartup)
             {
+                ChiefMediationHandler.Instance.ShowInterstitial();
                 Debug.Log("[interstitial] number 3!");
                 SetAdCooldown();
                 UnscaledInvoke("SafetyClose", 2f);

@@ -35,10 +35,10 @@ namespace WelbeVel.Quality
 
                 Instance.qualityData.AntiAliasing = value;
                 // Slider steps map to MSAA sample counts: 0 gives 0, 1 gives 2, 2 gives 4, 3 gives
-                // 9, so step 1 is special-cased to avoid a count of 1.
-                QualitySettings.antiAliasing = value != 1
-                    ? value * value
-                    : 2;
+                // 8.
+                QualitySettings.antiAliasing = value != 0
+                    ? 1 << value
+                    : 0;
             }
         }
 
@@ -78,9 +78,8 @@ namespace WelbeVel.Quality
             // Missing or unreadable prefs fall back to a fresh QualityData with both fields zero.
             Instance.qualityData = PlayerPrefs.GetString("QualityData").XmlDeserializeFromString<QualityData>() ?? new QualityData();
 
-            // The stored slider step is applied directly here, not through the squaring mapping
-            // the setter uses.
-            QualitySettings.antiAliasing = Instance.qualityData.AntiAliasing;
+            // The stored slider step is applied through the setter's mapping.
+            AntiAliasing = Instance.qualityData.AntiAliasing;
             QualitySettings.masterTextureLimit = Instance.qualityData.TextureQuality;
         }
 

@@ -343,17 +343,25 @@ public class RewardTests : EngineTest
     }
 
     [Fact]
-    public void UnlockedTreasureChestIsSavedWithItsProtectedTimeDeadline()
+    public void UnlockedTreasureChestIsSavedWithItsDeadlineAndOpensIntoItsGems()
     {
         var chests = ScriptableObject.CreateInstance<TreasuryItemsData>();
-        chests.TreasureChest.Add(new TreasureChest { Id = "Epic", WaitTime = 3600 });
+        chests.TreasureChest.Add(new TreasureChest { Id = "Epic", WaitTime = 3600, SupportedTypes = new[] { typeof(GemTreasure).AssemblyQualifiedName } });
+        chests.TreasuryItems.Add(ScriptableObject.CreateInstance<GoldTreasure>());
+        chests.TreasuryItems.Add(ScriptableObject.CreateInstance<GemTreasure>());
         TreasureInfoSaveData chest = chests.GetNewRandom(true, true);
+        chest.Value = 1200;
         chests.UnlockTreasure(chest);
 
         TreasureInfoSaveData saved = Assert.Single(ScriptableObject.CreateInstance<TreasuryItemsData>().Load());
         Assert.Equal("Epic", saved.TreasureChestId);
         Assert.True(saved.Unlocking);
         Assert.Equal(Day1.AddHours(1).Ticks, saved.RemainingTime);
+
+        TreasureItem gems = Assert.Single(chests.OpenTreasure("Epic"));
+        gems.GetTreasury();
+        Assert.Equal(3, Account.Instance.HardCurrency);
+        Assert.Empty(chests.TreasureSaveData);
     }
 
     [Fact]

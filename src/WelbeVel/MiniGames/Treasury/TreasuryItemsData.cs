@@ -244,9 +244,17 @@ namespace WelbeVel.MiniGames.Treasury
             return null;
         }
 
+        /// <summary>
+        /// The chest's rewards: copies of the reward items of the types the chest supports, set up
+        /// for the chest, which share the chest's value between them.
+        /// </summary>
         public virtual List<TreasureItem> OpenTreasure(TreasureInfoSaveData treasureInfo)
         {
-            return null;
+            var chest = GetTreasureChest(treasureInfo);
+            var types = chest.GetSupportedTypes();
+            var rewards = TreasuryItems.FindAll(a => Array.IndexOf(types, a.GetType()) != -1).ConvertAll(a => (TreasureItem)a.Clone());
+            rewards.ForEach(a => a.SetDataBasedOnChest(chest));
+            return AssignValuesToRewardTypes(rewards, treasureInfo.Value);
         }
 
         /// <summary>

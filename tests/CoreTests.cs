@@ -8,22 +8,6 @@ using Xunit;
 
 public class CoreTests : EngineTest
 {
-    static void OpenMenu()
-    {
-        SceneManager.LoadScene(GameScenes.Menu);
-        Runner.Step();
-    }
-
-    // A new run of the game on the same saves.
-    static void Restart()
-    {
-        string saves = Application.persistentDataPath;
-        Runner.Reset();
-        Application.persistentDataPath = saves;
-        GameScenes.Register();
-        OpenMenu();
-    }
-
     static bool IsLoaded(string scene) => SceneManager.GetSceneByName(scene).isLoaded;
 
     static GameObject Child(string path) => GameObject.Find("Canvas").transform.Find(path).gameObject;

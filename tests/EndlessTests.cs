@@ -8,12 +8,6 @@ using Xunit;
 
 public class EndlessTests : EngineTest
 {
-    static void OpenMenu()
-    {
-        SceneManager.LoadScene(GameScenes.Menu);
-        Runner.Step();
-    }
-
     // The run's manager as the endless scene holds it, kept from starting waves.
     static EndlessManager Run(int kills)
     {

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityStandIn;
 using Xunit;
 
@@ -21,6 +22,22 @@ public abstract class EngineTest : IDisposable
     public virtual void Dispose()
     {
         Runner.Reset();
+    }
+
+    protected static void OpenMenu()
+    {
+        SceneManager.LoadScene(GameScenes.Menu);
+        Runner.Step();
+    }
+
+    // A new run of the game on the same saves.
+    protected static void Restart()
+    {
+        string saves = Application.persistentDataPath;
+        Runner.Reset();
+        Application.persistentDataPath = saves;
+        GameScenes.Register();
+        OpenMenu();
     }
 
     protected static bool Logged(string text) => Runner.Logs.Exists(l => l.Contains(text));

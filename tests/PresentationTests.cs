@@ -15,22 +15,6 @@ using Xunit;
 
 public class PresentationTests : EngineTest
 {
-    static void OpenMenu()
-    {
-        SceneManager.LoadScene(GameScenes.Menu);
-        Runner.Step();
-    }
-
-    // A new run of the game on the same saves.
-    static void Restart()
-    {
-        string saves = Application.persistentDataPath;
-        Runner.Reset();
-        Application.persistentDataPath = saves;
-        GameScenes.Register();
-        OpenMenu();
-    }
-
     static Transform Canvas => GameObject.Find("Canvas").transform;
 
     static GameObject Panel(string name, Transform parent, bool active = true)

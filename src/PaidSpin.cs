@@ -22,7 +22,7 @@ public class PaidSpin : DailySpin
         // Drops purchase listeners if the panel closes mid-purchase so a later purchase cannot
         // credit spins to a disabled wheel.
         IAPManager.Instance.OnPurchase.RemoveListener(OnPurchase);
-        IAPManager.Instance.OnInitializeFail.RemoveListener(OnPurchaseFailed);
+        IAPManager.Instance.OnFail.RemoveListener(OnPurchaseFailed);
     }
 
     public override void Save(bool doSaveSpin = true)
@@ -140,7 +140,7 @@ public class PaidSpin : DailySpin
         // Listeners are added per purchase and removed on success or failure, so each purchase
         // adds them once.
         IAPManager.Instance.OnPurchase.AddListener(OnPurchase);
-        IAPManager.Instance.OnInitializeFail.AddListener (OnPurchaseFailed);
+        IAPManager.Instance.OnFail.AddListener (OnPurchaseFailed);
         IAPManager.Instance.BuyProduct (Product.ID);
     }
     
@@ -149,7 +149,7 @@ public class PaidSpin : DailySpin
         // Credits the amount from the last BuySpins call, not from the product received.
         SpinCount += IAPspinBuyAmount;
         IAPManager.Instance.OnPurchase.RemoveListener(OnPurchase);
-        IAPManager.Instance.OnInitializeFail.RemoveListener(OnPurchaseFailed);
+        IAPManager.Instance.OnFail.RemoveListener(OnPurchaseFailed);
 
         // Analytics events are sent only from device builds.
         if (!Application.isEditor)
@@ -159,10 +159,10 @@ public class PaidSpin : DailySpin
         Save();
     }
 
-    public void OnPurchaseFailed(string PurchaseFailureReason)
+    public void OnPurchaseFailed(string PurchaseFailureReason, IAPProduct product)
     {
         IAPManager.Instance.OnPurchase.RemoveListener (OnPurchase);
-        IAPManager.Instance.OnInitializeFail.RemoveListener (OnPurchaseFailed);
+        IAPManager.Instance.OnFail.RemoveListener (OnPurchaseFailed);
     }
 
     #endregion

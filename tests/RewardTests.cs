@@ -340,6 +340,10 @@ public class RewardTests : EngineTest
         Runner.RunSeconds(3);
         Assert.Equal(paid ? 100 : 0, Account.Instance.SoftCurrency);
         Assert.Equal(paid ? 2 : 0, wheel.SpinCount);
+
+        StoreStandIn.PayNextPurchases = true;
+        IAPManager.Instance.BuyProduct("GemMine");
+        Assert.Equal(paid ? 2 : 0, wheel.SpinCount);
     }
 
     [Fact]

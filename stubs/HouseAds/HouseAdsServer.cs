@@ -24,7 +24,7 @@ namespace UnityStandIn
         public HouseAdsServer()
         {
             web.Start();
-            new Thread(Serve) { IsBackground = true }.Start();
+            new Thread(() => TimeServer.Serve(web, Answer)) { IsBackground = true }.Start();
         }
 
         string Feed() => "<banner><packed>com.example.othergame</packed><image>" + Url + "/banner.png</image><spotid>7</spotid>"
@@ -34,30 +34,19 @@ namespace UnityStandIn
         static byte[] Png() => new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G', 13, 10, 26, 10, 0, 0, 0, 13, (byte)'I', (byte)'H', (byte)'D', (byte)'R',
             0, 0, 1, 64, 0, 0, 0, 100, 8, 2, 0, 0, 0, 0, 0, 0, 0 };
 
-        void Serve()
+        byte[] Answer(NetworkStream stream)
         {
-            try
-            {
-                while (true)
-                {
-                    using (TcpClient client = web.AcceptTcpClient())
-                    using (NetworkStream stream = client.GetStream())
-                    {
-                        var reader = new StreamReader(stream, Encoding.ASCII);
-                        string[] request = (reader.ReadLine() ?? "").Split(' ');
-                        while (!string.IsNullOrEmpty(reader.ReadLine())) { }
-                        string path = request.Length > 1 ? request[1] : "";
-                        Requests.Enqueue(path);
-                        byte[] body = path.StartsWith("/banner.png") ? Png() : Encoding.UTF8.GetBytes(path.Contains("loadbanner") ? Feed() : "");
-                        byte[] head = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n");
-                        stream.Write(head, 0, head.Length);
-                        stream.Write(body, 0, body.Length);
-                    }
-                }
-            }
-            catch (SocketException) { }
-            catch (ObjectDisposedException) { }
-            catch (InvalidOperationException) { }
+            var reader = new StreamReader(stream, Encoding.ASCII);
+            string[] request = (reader.ReadLine() ?? "").Split(' ');
+            while (!string.IsNullOrEmpty(reader.ReadLine())) { }
+            string path = request.Length > 1 ? request[1] : "";
+            Requests.Enqueue(path);
+            byte[] body = path.StartsWith("/banner.png") ? Png() : Encoding.UTF8.GetBytes(path.Contains("loadbanner") ? Feed() : "");
+            byte[] head = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n");
+            byte[] all = new byte[head.Length + body.Length];
+            head.CopyTo(all, 0);
+            body.CopyTo(all, head.Length);
+            return all;
         }
 
         public void Dispose() => web.Stop();

@@ -24,7 +24,7 @@ namespace UnityStandIn
         {
             daytime.Start();
             web.Start();
-            new Thread(() => Serve(daytime, _ => DaytimeLine(DateTime.UtcNow + Offset))) { IsBackground = true }.Start();
+            new Thread(() => Serve(daytime, _ => Encoding.ASCII.GetBytes(DaytimeLine(DateTime.UtcNow + Offset)))) { IsBackground = true }.Start();
             new Thread(() => Serve(web, ReadRequest)) { IsBackground = true }.Start();
         }
 
@@ -35,15 +35,16 @@ namespace UnityStandIn
             return "\n" + mjd.ToString("D5") + " " + utc.ToString("yy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) + " 00 0 0 100.0 UTC(NIST) * \n";
         }
 
-        static string ReadRequest(NetworkStream stream)
+        static byte[] ReadRequest(NetworkStream stream)
         {
             var reader = new StreamReader(stream, Encoding.ASCII);
             while (!string.IsNullOrEmpty(reader.ReadLine())) { }
             const string page = "<!doctype html><html itemscope=\"\" itemtype=\"http://schema.org/WebPage\"></html>";
-            return "HTTP/1.1 200 OK\r\nContent-Type: text/html\r\nContent-Length: " + page.Length + "\r\nConnection: close\r\n\r\n" + page;
+            return Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: text/html\r\nContent-Length: " + page.Length + "\r\nConnection: close\r\n\r\n" + page);
         }
 
-        static void Serve(TcpListener listener, Func<NetworkStream, string> answer)
+        /// <summary>Answers each connection on the listener with the bytes the answer gives, until the listener stops.</summary>
+        internal static void Serve(TcpListener listener, Func<NetworkStream, byte[]> answer)
         {
             try
             {
@@ -52,7 +53,7 @@ namespace UnityStandIn
                     using (TcpClient client = listener.AcceptTcpClient())
                     using (NetworkStream stream = client.GetStream())
                     {
-                        byte[] bytes = Encoding.ASCII.GetBytes(answer(stream));
+                        byte[] bytes = answer(stream);
                         stream.Write(bytes, 0, bytes.Length);
                     }
                 }

@@ -100,7 +100,11 @@ public class Mission : MonoBehaviour
 
     void MissionEvents_OnExternalFailMission()
     {
-        OnObjectiveFail();
+        // A finished mission ignores a later death.
+        if (active)
+        {
+            OnObjectiveFail();
+        }
     }
 
     /// <summary>

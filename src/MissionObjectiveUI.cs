@@ -124,6 +124,12 @@ public class MissionObjectiveUI : MonoBehaviour
 			_specialMission = FindObjectOfType<SpecialMission>();
 		}
 
+		// A finished mission has no current objective to show.
+		if ((_mission != null ? _mission.CurrentMissionObjective : _specialMission.CurrentMissionObjective) == null)
+		{
+			return;
+		}
+
 		TurnOffAllTextField();
 
 		List<ObjectiveConditionData> objectives;

@@ -105,7 +105,9 @@ public class SpecialMission : MonoBehaviour
 
 	void MissionEvents_OnExternalFailMission ()
 	{
-		OnObjectiveFail();
+		// A finished mission ignores a later death.
+		if(active)
+			OnObjectiveFail();
 	}
 
 

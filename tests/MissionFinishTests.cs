@@ -199,6 +199,22 @@ public class MissionFinishTests : EngineTest
         Assert.Equal(button == "Abort" ? 1 : 0, aborted);
     }
 
+    [Fact]
+    public void NextAfterTheWinTallyLoadsTheNextMissionUnpaused()
+    {
+        Menu();
+        LoadInScenes.Instance.StartScenes();
+        Loaded("Mission2");
+        FinishScene();
+        MissionEvents.MissionComplete();
+        events.MissionCompleteAnimationFinished();
+        Assert.Equal(0f, Time.timeScale);
+
+        EventManager.LoadNextMission();
+        Loaded("Mission3");
+        Assert.Equal(1f, Time.timeScale);
+    }
+
     [Theory]
     [InlineData(0, "CampaignBulge", "SpecialMission2")]
     [InlineData(5, "CampaignBaltics", "Mission5")]

@@ -146,6 +146,13 @@ public class MissionTests : EngineTest
         var mission = MissionScene(
             new[] { Condition(ConditionType.DestroyTargets, d => { d.Destructibles = new[] { first }; d.RequiredTargets = 1; }) },
             new[] { Condition(ConditionType.DestroyTargets, d => { d.Destructibles = new[] { second }; d.RequiredTargets = 1; }) });
+        // The HUD's objective list, which redraws on each objective's start.
+        Runner.Build(() =>
+        {
+            var line = Runner.NewPrefab("Line");
+            line.AddComponent<Text>();
+            new GameObject("Objectives").AddComponent<MissionObjectiveUI>().ObjectiveTextPrefab = line;
+        });
         Runner.Step();
 
         EventManager.EnemyKilled(second.DestructibleItems[0]);
@@ -159,15 +166,18 @@ public class MissionTests : EngineTest
     }
 
     [Theory]
-    [InlineData(true)]
-    [InlineData(false)]
-    public void PlayerDeathOrAnExternalFailEndsTheMissionFailed(bool playerDies)
+    [InlineData(true, false)]
+    [InlineData(false, false)]
+    [InlineData(true, true)]
+    public void PlayerDeathOrAnExternalFailEndsTheMissionFailedUnlessItIsWon(bool playerDies, bool wonFirst)
     {
         Level(0);
         var targets = Destructibles<MissionDestructibles>(1);
         MissionScene(new[] { Condition(ConditionType.DestroyTargets, d => { d.Destructibles = new[] { targets }; d.RequiredTargets = 1; }) });
         Runner.Step();
 
+        if (wonFirst)
+            EventManager.EnemyKilled(targets.DestructibleItems[0]);
         if (playerDies)
             EventManager.PlayerKilled();
         else
@@ -175,8 +185,8 @@ public class MissionTests : EngineTest
         Runner.Step(5);
         EventManager.EnemyKilled(targets.DestructibleItems[0]);
 
-        Assert.True(Logged("MISSION FAIL"));
-        Assert.Equal((0, 1), (completed, failed));
+        Assert.Equal(!wonFirst, Logged("MISSION FAIL"));
+        Assert.Equal(wonFirst ? (1, 0) : (0, 1), (completed, failed));
     }
 
     [Theory]

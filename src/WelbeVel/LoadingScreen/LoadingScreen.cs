@@ -180,7 +180,7 @@ namespace WelbeVel.LoadingScreen
                 {
                     Debug.Log("Show black overlay!");
                     isFakeLoading = false;
-                    Invoke("ShowAdInvoked", 0.2f);
+                    UnscaledInvoke("ShowAdInvoked", 0.2f);
                 }
                 return;
             }

@@ -240,9 +240,9 @@ public class LevelManager : MonoBehaviour
             lastSpecialMissionCompleted = WelbeVel.Singleton<LoadInScenes>.Instance.CurrentSpecialMission;
         }
         // lastSpecialMissionCompleted is -1 on a repeat clear, so the unlock count rises only on a
-        // first clear whose number is above the current count.
+        // first clear of the newest unlocked special mission.
         if (WelbeVel.Singleton<LoadInScenes>.Instance.CurrentSpecialMission == unlockedSpecialMissions 
-             && unlockedSpecialMissions <lastSpecialMissionCompleted)
+             && unlockedSpecialMissions <=lastSpecialMissionCompleted)
         {
             unlockedSpecialMissions++;
             if (!WelbeVel.Singleton<LoadInScenes>.Instance.isDailyMission)
@@ -291,8 +291,8 @@ public class LevelManager : MonoBehaviour
             if (mission < _difficultyUnlocked.Count)
             {
                 // Stores the difficulty plus one, so clearing difficulty 0 unlocks level 1 for
-                // every mission in the campaign.
-                _difficultyUnlocked[mission] = (int)difficulty + 1;
+                // every mission in the campaign; an easier clear keeps a higher unlock.
+                _difficultyUnlocked[mission] = Mathf.Max(_difficultyUnlocked[mission], (int)difficulty + 1);
             }
             else
             {

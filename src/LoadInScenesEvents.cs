@@ -62,6 +62,15 @@ public class LoadInScenesEvents : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Runs the special mission event
+    /// </summary>
+    /// <param name="value"></param>
+    public void SpecialMission(int value)
+    {
+        EventManager.SetSpecialMission(value);
+    }
+
     public static void NextMission()
     {
         if (loadNextMission != null)

@@ -147,7 +147,7 @@ public class MissionDescriptions : MonoBehaviour
     }
 
     /// <summary>
-    /// The episode index picks the mission shown first: 0 to 4 open missions 1, 4, 9, 14 and 19;
+    /// The episode index picks the mission shown first: 0 to 4 open missions 1, 4, 11, 18 and 25;
     /// other values only change the title.
     /// </summary>
     void EventManager_SetCampaign(int item)
@@ -172,13 +172,13 @@ public class MissionDescriptions : MonoBehaviour
                 EventManager_SetMission(4);
                 break;
             case 2:
-                EventManager_SetMission(9);
+                EventManager_SetMission(11);
                 break;
             case 3:
-                EventManager_SetMission(14);
+                EventManager_SetMission(18);
                 break;
             case 4:
-                EventManager_SetMission(19);
+                EventManager_SetMission(25);
                 break;
             default:
                 break;

@@ -141,7 +141,7 @@ public class CoreTests : EngineTest
     }
 
     [Fact]
-    public void ClearingACampaignUnlocksTheNextMissionAndDifficultyAcrossARestart()
+    public void ClearingACampaignUnlocksTheNextMissionAndTheHighestDifficultyAcrossARestart()
     {
         OpenMenu();
         for (int mission = 1; mission <= 3; mission++)
@@ -150,12 +150,39 @@ public class CoreTests : EngineTest
             EventManager.MissionComplete();
         }
         Assert.Equal(4, LevelManager.Instance.UnlockedLevels);
+        // The last mission again on difficulty 1, then replayed on difficulty 0.
+        EventManager.SetDifficulty(1);
+        EventManager.MissionComplete();
+        EventManager.SetDifficulty(0);
+        EventManager.MissionComplete();
         Restart();
 
         Assert.Equal(4, LevelManager.Instance.UnlockedLevels);
-        Assert.Equal(1, LevelManager.Instance.GetDifficultyUnlocked(2));
+        Assert.Equal(2, LevelManager.Instance.GetDifficultyUnlocked(2));
         Assert.Equal(0, LevelManager.Instance.GetDifficultyUnlocked(4));
         Assert.True(LevelManager.IsLevelCompleted(3, 0));
+    }
+
+    [Theory]
+    [InlineData(2, 1)]
+    [InlineData(1, 2)]
+    public void ASpecialMissionPickedInTheMenuLoadsAndItsWinRecordsSpecialProgress(int special, int unlocked)
+    {
+        OpenMenu();
+        var relay = new GameObject("Selection").AddComponent<LoadInScenesEvents>();
+        var button = new GameObject("Special" + special).AddComponent<UIButton>();
+        button.onClick.AddListener(() => relay.SpecialMission(special));
+
+        UIInput.Click(button.gameObject);
+        LoadInScenes.Instance.StartScenesSpecial();
+        Runner.RunSeconds(1f);
+        Assert.True(IsLoaded("SpecialMission" + special) && LoadInScenes.Instance.isSpecialMission);
+        EventManager.MissionComplete();
+        Restart();
+
+        Assert.Equal(1, PlayerPrefs.GetInt("CompletedSpecial" + special + "Difficulty0", 0));
+        Assert.False(LevelManager.IsLevelCompleted(1, 0));
+        Assert.Equal((1, unlocked), (LevelManager.Instance.UnlockedLevels, LevelManager.Instance.UnlockedSpecialMissions));
     }
 
     [Fact]

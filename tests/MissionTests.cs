@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
@@ -88,6 +89,43 @@ public class MissionTests : EngineTest
         return go;
     }
 
+    /// The menu's selection relay, the managers it feeds and the briefing over a catalogue of missions.
+    static LoadInScenesEvents SelectionMenu(int missions, out MissionDescriptions briefing)
+    {
+        MissionDescriptions panel = null;
+        LoadInScenesEvents relay = null;
+        Runner.Build(() =>
+        {
+            new GameObject("LoadInScenes").AddComponent<LoadInScenes>();
+            new GameObject("LevelManager").AddComponent<LevelManager>();
+            var database = new GameObject("Database").AddComponent<Database>();
+            for (int i = 1; i <= missions; i++)
+            {
+                var data = ScriptableObject.CreateInstance<MissionDataObject>();
+                data.SubTitle = "Mission title " + i;
+                data.HardMoneyReward = 800;
+                data.HardGoldReward = 3;
+                database.Missions.Add(data);
+            }
+            panel = new GameObject("Briefing").AddComponent<MissionDescriptions>();
+            var c = panel.DescriptionComponents = new MissionDescriptions.Components();
+            Text Label(string name) => new GameObject(name).AddComponent<Text>();
+            (c.episodeTitle, c.missionNumber, c.missionTitle) = (Label("Episode"), Label("Number"), Label("Title"));
+            (c.missionDescription, c.missionOverview, c.gold, c.money) = (Label("Description"), Label("Overview"), Label("Gold"), Label("Money"));
+            relay = new GameObject("Selection").AddComponent<LoadInScenesEvents>();
+        });
+        Runner.Step();
+        briefing = panel;
+        return relay;
+    }
+
+    static void Click(string name, UnityEngine.Events.UnityAction choice)
+    {
+        var button = new GameObject(name).AddComponent<UIButton>();
+        button.onClick.AddListener(choice);
+        UIInput.Click(button.gameObject);
+    }
+
     [Theory]
     [InlineData(false, "800", "3")]
     [InlineData(true, "400", "0")]
@@ -96,45 +134,32 @@ public class MissionTests : EngineTest
         if (replay)
             PlayerPrefs.SetInt("Completed5Difficulty2", 1);
         I2.Loc.LocalizationManager.AddTranslation("Episodes/Episode 02 Title", "The Baltics");
-        MissionDescriptions briefing = null;
-        UIButton campaign = null, difficulty = null, mission = null;
-        Runner.Build(() =>
-        {
-            new GameObject("LoadInScenes").AddComponent<LoadInScenes>();
-            new GameObject("LevelManager").AddComponent<LevelManager>();
-            var database = new GameObject("Database").AddComponent<Database>();
-            for (int i = 1; i <= 5; i++)
-            {
-                var data = ScriptableObject.CreateInstance<MissionDataObject>();
-                data.SubTitle = "Mission title " + i;
-                data.HardMoneyReward = 800;
-                data.HardGoldReward = 3;
-                database.Missions.Add(data);
-            }
-            briefing = new GameObject("Briefing").AddComponent<MissionDescriptions>();
-            var c = briefing.DescriptionComponents = new MissionDescriptions.Components();
-            Text Label(string name) => new GameObject(name).AddComponent<Text>();
-            (c.episodeTitle, c.missionNumber, c.missionTitle) = (Label("Episode"), Label("Number"), Label("Title"));
-            (c.missionDescription, c.missionOverview, c.gold, c.money) = (Label("Description"), Label("Overview"), Label("Gold"), Label("Money"));
-            var relay = new GameObject("Selection").AddComponent<LoadInScenesEvents>();
-            campaign = new GameObject("Baltics").AddComponent<UIButton>();
-            campaign.onClick.AddListener(() => relay.Campain(1));
-            difficulty = new GameObject("Hard").AddComponent<UIButton>();
-            difficulty.onClick.AddListener(() => relay.Difficulty(2));
-            mission = new GameObject("Mission5").AddComponent<UIButton>();
-            mission.onClick.AddListener(() => relay.Mission(5));
-        });
-        Runner.Step();
+        var relay = SelectionMenu(5, out var briefing);
 
-        UIInput.Click(campaign.gameObject);
-        UIInput.Click(difficulty.gameObject);
-        UIInput.Click(mission.gameObject);
+        Click("Baltics", () => relay.Campain(1));
+        Click("Hard", () => relay.Difficulty(2));
+        Click("Mission5", () => relay.Mission(5));
 
         Assert.Equal((2, 5, 2), (LoadInScenes.Instance.CurrentCampaign, LoadInScenes.Instance.CurrentMission, LoadInScenes.Instance.Difficulty));
         Assert.Equal(5, LevelManager.Instance.CurrentLevel);
         Assert.Equal("The Baltics", briefing.DescriptionComponents.episodeTitle.text);
         Assert.Equal("Mission title 5", briefing.DescriptionComponents.missionTitle.text);
         Assert.Equal((money, gold), (briefing.DescriptionComponents.money.text, briefing.DescriptionComponents.gold.text));
+    }
+
+    [Fact]
+    public void EachEpisodeBriefsItsFirstMission()
+    {
+        var relay = SelectionMenu(25, out var briefing);
+        var shown = new List<string>();
+
+        for (int episode = 0; episode < 5; episode++)
+        {
+            Click("Episode" + episode, () => relay.Campain(episode));
+            shown.Add(briefing.DescriptionComponents.missionTitle.text);
+        }
+
+        Assert.Equal(new[] { 1, 4, 11, 18, 25 }.Select(m => "Mission title " + m), shown);
     }
 
     [Fact]

@@ -206,6 +206,20 @@ public class StoreTests : EngineTest
     }
 
     [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void AnOfferWithAnEndDayRunsInsideItsWindow(bool countsFromActivation)
+    {
+        var offer = Offer(DateTime.Now.DayOfWeek, "gold");
+        offer.Offers[0].EndDay = 3;
+        offer.Offers[0].CountDaysAfterActivate = countsFromActivation;
+        Menu(new IAPProduct[] { Product<IAPCurrencyProduct>("gold") }, offer);
+        Runner.Step(3);
+
+        Assert.True(offer.IsSpecialOffer);
+    }
+
+    [Theory]
     [InlineData(30, false)]
     [InlineData(-30, true)]
     public void ASavedOfferResumesItsCountdownOrStartsAnewOnceExpired(int minutesLeft, bool expired)
@@ -246,7 +260,7 @@ public class StoreTests : EngineTest
     }
 
     [Fact]
-    public void NoInterstitialWithinThreeMinutesOfTheLast()
+    public void NoInterstitialWithinThreeMinutesOfTheLastAndTheNextIsRequested()
     {
         Menu(new IAPProduct[0]);
         Runner.RunSeconds(181f);
@@ -254,8 +268,13 @@ public class StoreTests : EngineTest
         Runner.RunSeconds(5f);
         EventManager.LoadNextMission();
         Runner.RunSeconds(5f);
-
         Assert.Single(AdsStandIn.Calls, "ShowInterstitial");
+
+        // Three minutes on, the next load shows the interstitial that the first one requested.
+        Runner.RunSeconds(181f);
+        EventManager.LoadNextMission();
+        Runner.RunSeconds(5f);
+        Assert.Equal(2, AdsStandIn.Calls.Count(c => c == "ShowInterstitial"));
     }
 
     static SpinTheWheelBase spinWheel;

@@ -154,6 +154,7 @@ namespace WelbeVel.LoadingScreen
             {
                 ChiefMediationHandler.Instance.ShowInterstitial();
                 Debug.Log("[interstitial] number 3!");
+                ChiefMediationHandler.Instance.RequestInterstitial();
                 SetAdCooldown();
                 UnscaledInvoke("SafetyClose", 2f);
             }

@@ -192,7 +192,7 @@ namespace WelbeVel.IAP.SpecialOffers
         }
 
         /// <summary>
-        /// A negative configured EndDay means no end limit.
+        /// A negative configured EndDay means no end limit; a saved EndDay of 0 is not yet activated.
         /// </summary>
         protected bool CheckEndDay(int index)
         {
@@ -200,7 +200,7 @@ namespace WelbeVel.IAP.SpecialOffers
                 return true;
             var d = Offers[index];
             var offerData = offersData[index];
-            return offerData.EndDay <= DateTime.Now.Ticks;
+            return offerData.EndDay == 0 || offerData.EndDay >= DateTime.Now.Ticks;
         }
         #endregion
 

@@ -63,7 +63,7 @@ public class PlayerTests : EngineTest
 
     // A mission scene: the persistent managers, the pools, the player spawner, the camera rig with
     // the crosshair, the on-screen controls and the settings panel; the layer matrix as the project sets it.
-    ControlsUI Mission(bool mainGun = true, bool sideGun = false, int difficulty = 0)
+    ControlsUI Mission(bool mainGun = true, bool sideGun = false, int difficulty = 0, System.Action<GameObject> player = null)
     {
         Physics.IgnoreLayerCollision(LayerMask.NameToLayer("PlayerFire"), LayerMask.NameToLayer("EnemyDetection"));
         Physics.IgnoreLayerCollision(LayerMask.NameToLayer("PlayerFire"), LayerMask.NameToLayer("PlayerFire"));
@@ -110,6 +110,7 @@ public class PlayerTests : EngineTest
             prefab.AddComponent<SetVehicleStats>();
             prefab.AddComponent<Player>().FireLayer = 1 << EnemyLayer;
             prefab.AddComponent<PlayerHealth>();
+            player?.Invoke(prefab);
             new GameObject("PlayerSpawner").AddComponent<PlayerSpawner>().PlayerPrefab = prefab;
 
             GameObject canvas = new GameObject("Canvas", typeof(RectTransform));
@@ -309,5 +310,35 @@ public class PlayerTests : EngineTest
         Assert.Single(pool.transform.GetComponentsInChildren<TrajectoryShell>(true));
         Assert.True(pool.IsSpawned(first));
         Assert.True(Runner.RunUntil(() => enemy.CurrentHealth == 100 - 2 * 35, 2));
+    }
+
+    [Fact]
+    public void ATorpedoSpecialFromInsideTheHullHitsTheEnemyAndSparesThePlayer()
+    {
+        // The project's layer matrix keeps special powers off the player's own hull.
+        foreach (string layer in new[] { "Player", "SpecialPower" })
+            Physics.IgnoreLayerCollision(LayerMask.NameToLayer("SpecialPower"), LayerMask.NameToLayer(layer));
+        Mission(player: prefab =>
+        {
+            prefab.layer = LayerMask.NameToLayer("Player");
+            prefab.AddComponent<BoxCollider>().size = new Vector3(4, 4, 8);
+            Transform tube = GunPrefab("Tube").transform;
+            tube.SetParent(prefab.transform);
+            tube.localPosition = new Vector3(0, 0, -1);
+            SpecialFireable torpedo = prefab.AddComponent<SpecialFireable>();
+            (torpedo.SpecialPowerType, torpedo.ProjectileType) = (SpecialType.Torpedo, ProjectileType.FlakCannon);
+            torpedo.Guns.Add(tube.GetComponent<Gun>());
+        });
+        Health enemy = null;
+        Runner.Build(() => enemy = Enemy(700));
+        Runner.Step(5);
+        Account.Instance.SpecialPowerAmounts[SpecialType.Torpedo] = 1;
+
+        EventManager.SpecialClicked(SpecialType.Torpedo, 1);
+        Runner.RunSeconds(3);
+
+        Assert.Equal(0, Account.Instance.SpecialPowerAmounts[SpecialType.Torpedo]);
+        Assert.Equal(100 - 35 * 1.5f, enemy.CurrentHealth, 3);
+        Assert.Equal(Player.GetComponent<PlayerHealth>().StartHealth, Player.GetComponent<PlayerHealth>().CurrentHealth);
     }
 }

@@ -272,7 +272,7 @@ public class RewardTests : EngineTest
         var gold = ScriptableObject.CreateInstance<GemMineGemReward>();
         Set(gold, "_id", "gold");
         gold.AmountMinMax = new WelbeVel.Tools.MinMaxInt { Min = 20, Max = 20 };
-        gold.GoldMinMax = new WelbeVel.Tools.MinMaxInt();
+        gold.GoldMinMax = new WelbeVel.Tools.MinMaxInt { Min = 4, Max = 5 };
         var data = ScriptableObject.CreateInstance<GemMineRewardsData>();
         data.RandomRewards.Add(gold);
         GameObject prefab = Runner.NewPrefab("Milestone");
@@ -317,7 +317,7 @@ public class RewardTests : EngineTest
                 UIInput.Click(card.gameObject);
             Runner.RunSeconds(8);
         }
-        Assert.Equal(20 * paid, Account.Instance.HardCurrency);
+        Assert.Equal(24 * paid, Account.Instance.HardCurrency);
         Assert.Equal(paid, SecurePlayerPrefs.GetInt("CollectedRewards"));
     }
 

@@ -165,7 +165,7 @@ namespace DG.Tweening
             DOTween.Run(null, duration, () => p => onVirtualUpdate(from + (to - from) * p));
 
         public static Tween DelayedCall(float delay, TweenCallback callback, bool ignoreTimeScale = true) =>
-            DOTween.Run(null, 0, () => p => { }).SetDelay(delay).SetUpdate(ignoreTimeScale).OnComplete(callback);
+            DOTween.Run(null, 0, () => p => callback?.Invoke()).SetDelay(delay).SetUpdate(ignoreTimeScale);
     }
 
     class TweenDriver : MonoBehaviour

@@ -28,7 +28,9 @@ namespace UnityEngine
 
         public Transform transform { get; internal set; }
         public GameObject gameObject => this;
-        public int layer { get; set; }
+        // As in Unity, a layer outside 0 to 31 is refused with an error and the old layer kept.
+        public int layer { get => coreLayer; set { if (value >= 0 && value < 32) coreLayer = value; else Debug.LogError("A game object's layer must be in the range 0 to 31, not " + value); } }
+        int coreLayer;
         public string tag { get; set; } = "Untagged";
         public bool activeSelf => active;
         public bool activeInHierarchy => active && (transform.parent == null ? !asset : transform.parent.gameObject.activeInHierarchy);

@@ -110,7 +110,7 @@ namespace UnityEngine
         static LayerMask()
         {
             names[0] = "Default"; names[1] = "TransparentFX"; names[2] = "Ignore Raycast"; names[4] = "Water"; names[5] = "UI";
-            string[] project = { "Player", "Ally", "Enemy", "PlayerFire", "EnemyFire", "EnemyDetection", "PlayerTriggers", "Wheels", "VehicleTrigger", "Projectiles" };
+            string[] project = { "Player", "Ally", "Enemy", "PlayerFire", "EnemyFire", "EnemyDetection", "PlayerTriggers", "Wheels", "VehicleTrigger", "Projectiles", "SpecialPower" };
             for (int i = 0; i < project.Length; i++) names[8 + i] = project[i];
         }
 

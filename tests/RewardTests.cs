@@ -230,6 +230,10 @@ public class RewardTests : EngineTest
         var gemUI = gem.AddComponent<GemItemUI>();
         gemUI.Value = gemValue;
         gemUI.GemImage = gem.AddComponent<Image>();
+        var chests = ScriptableObject.CreateInstance<TreasuryItemsData>();
+        chests.TreasureChest.Add(new TreasureChest { Id = "Epic", WaitTime = 1, SupportedTypes = new[] { typeof(GemTreasure).AssemblyQualifiedName } });
+        chests.TreasuryItems.Add(ScriptableObject.CreateInstance<GemTreasure>());
+        Set(chests.TreasuryItems[0], "_cardPrefab", Runner.NewPrefab("GemCard"));
         GemMineUI ui = null;
         Runner.Build(() =>
         {
@@ -241,6 +245,14 @@ public class RewardTests : EngineTest
             ui.CartGems = new[] { new GameObject("CartGem").AddComponent<RectTransform>() };
             ui.BuyButton = new GameObject("Buy").AddComponent<UIButton>();
             ui.CollectGemsButton = new GameObject("Collect").AddComponent<UIButton>();
+            ui.TreasuryItemsData = chests;
+            ui.SpawnParent = new GameObject("Cards").transform;
+            ui.TreasuryUI = new GameObject("TreasuryUI");
+            ui.TreasuryUI.SetActive(false);
+            ui.TreasureButton = new GameObject("Chest").AddComponent<GemMineTreasureButton>();
+            ui.TreasureButton.UIButton = ui.TreasureButton.GetComponent<UIButton>();
+            ui.TreasureButton.TimeImage = ui.TreasureButton.TreasureImage = new GameObject("ChestTime").AddComponent<Image>();
+            ui.TreasureButton.InActive.TreasureSprite = Sprite.Create(null, default, default);
         });
         Runner.Step();
         return ui;
@@ -265,6 +277,47 @@ public class RewardTests : EngineTest
         Runner.RunSeconds(6);
         UIInput.Click(mine.CollectGemsButton.gameObject);
         Assert.Equal(21, Account.Instance.HardCurrency);
+    }
+
+    /// The gem mine screen, first opened on Day1, with the protected clock moved on by days.
+    static GemMineUI GemMineAfterDays(int days)
+    {
+        Store();
+        GemMineUI mine = GemMine(3);
+        SetClock(Day1.AddDays(days));
+        Runner.Step();
+        return mine;
+    }
+
+    [Fact]
+    public void GemMineEarnsAChestAfterMaxDaysAndAClickOpensItIntoGems()
+    {
+        GemMineUI mine = GemMineAfterDays(8);
+        Assert.True(mine.TreasureButton.IsActive);
+        Assert.Equal(1, GemMineTreasureSaveData.Load().Amount);
+
+        UIInput.Click(mine.TreasureButton.gameObject);
+        Runner.RunSeconds(2);
+        Assert.Equal(1, Account.Instance.HardCurrency);
+        Assert.Equal(0, GemMineTreasureSaveData.Load().Amount);
+        Assert.Empty(ScriptableObject.CreateInstance<TreasuryItemsData>().Load());
+        Assert.True(mine.TreasuryUI.activeSelf);
+        Assert.Equal(1, mine.SpawnParent.childCount);
+        Assert.False(mine.TreasureButton.IsActive);
+    }
+
+    [Fact]
+    public void GemMineChestButtonWithNoChestWaitingShowsItsTimeAndPaysNothing()
+    {
+        GemMineUI mine = GemMineAfterDays(6);
+        UIInput.Click(mine.TreasureButton.gameObject);
+        Runner.RunSeconds(2);
+        Assert.Same(mine.TreasureButton.InActive.TreasureSprite, mine.TreasureButton.TreasureImage.sprite);
+        Assert.Equal(6f / 7, mine.TreasureButton.TimeImage.fillAmount, 3);
+        Assert.Equal(0, Account.Instance.HardCurrency);
+        Assert.Equal(Day1.Ticks, GemMineTreasureSaveData.Load().Time);
+        Assert.Empty(ScriptableObject.CreateInstance<TreasuryItemsData>().Load());
+        Assert.False(mine.TreasuryUI.activeSelf);
     }
 
     static GemMineRewards Milestones()

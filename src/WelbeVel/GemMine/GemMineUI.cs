@@ -1,6 +1,7 @@
 using DG.Tweening;
 using I2.Loc;
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
@@ -12,6 +13,7 @@ using WelbeVel.IAP;
 using WelbeVel.IAP.Products;
 using WelbeVel.IAP.UI;
 using WelbeVel.MiniGames.Treasury;
+using WelbeVel.TimeTools;
 using WelbeVel.UI;
 using WelbeVel.Utility;
 
@@ -39,6 +41,7 @@ namespace WelbeVel.GemMine
         public TreasuryItemsData TreasuryItemsData;
         public Transform SpawnParent;
         public GameObject TreasuryUI;
+        public GemMineTreasureButton TreasureButton;
 
         [IAPProductsName]
         [Header("IAP")]
@@ -89,6 +92,7 @@ namespace WelbeVel.GemMine
         protected Tween _cartTween;
         protected float _currentPos;
         protected GemMineSaveData _gemMineSaveData;
+        protected GemMineTreasureSaveData _treasureSaveData;
         protected List<GemItemUI> _spawnedGems = new List<GemItemUI>();
         protected GemMineTab _gemMineTab;
 
@@ -96,6 +100,7 @@ namespace WelbeVel.GemMine
         {
             Debug.Log("[GemMineUI] in stage of awake: 0");
             _gemMineSaveData = GemMineSaveData.Load();
+            _treasureSaveData = GemMineTreasureSaveData.Load();
  
             _timeInfo = new TimeInfo(_gemMineSaveData.Time,MaxHours);
 
@@ -144,6 +149,8 @@ namespace WelbeVel.GemMine
             {
                 BuyButton.onClick.AddListener(OnClickBuy);
             }
+
+            TreasureButton.OnClick += OnClickTreasure;
 
             Debug.Log("[GemMineUI] in stage of awake: 5");
 
@@ -342,6 +349,9 @@ namespace WelbeVel.GemMine
         protected virtual void Update()
         {
             SetUIInformation();
+            _treasureSaveData.UpdateTime(MaxDays, MaxTreasures);
+            TreasureButton.SetActive(_treasureSaveData.Amount > 0);
+            TreasureButton.SetTime(_treasureSaveData.NormalizedTime);
         }
 
         protected virtual void SetUIInformation()
@@ -478,6 +488,33 @@ namespace WelbeVel.GemMine
             print("buy gem mine!");
             IAPManager.Instance.BuyProduct(ProductId);
             MenuUpdate();
+        }
+
+        /// <summary>
+        /// Takes one earned chest and unlocks a new chest from TreasuryItemsData in its place.
+        /// </summary>
+        protected virtual void OnClickTreasure()
+        {
+            _treasureSaveData.Amount--;
+            _treasureSaveData.Save();
+            var treasure = TreasuryItemsData.GetNewRandom(true, true);
+            TreasuryItemsData.UnlockTreasure(treasure);
+            StartCoroutine(OpenTreasure(treasure));
+        }
+
+        /// <summary>
+        /// Once the chest's wait has passed on the protected clock, pays each reward and shows its
+        /// card under SpawnParent in TreasuryUI.
+        /// </summary>
+        protected IEnumerator OpenTreasure(TreasureInfoSaveData treasure)
+        {
+            yield return new WaitUntil(() => ProtectedTime.GetUTCTime().Ticks >= treasure.RemainingTime);
+            foreach (var item in TreasuryItemsData.OpenTreasure(treasure.TreasureChestId))
+            {
+                item.GetTreasury();
+                Instantiate(item.CardPrefab, SpawnParent);
+            }
+            TreasuryUI.SetActive(true);
         }
     }
 }

@@ -79,7 +79,8 @@ namespace WelbeVel.Hub
         }
 
         /// <summary>
-        /// Falls back to a new instance when nothing is stored or the stored data cannot be read.
+        /// Falls back to a new instance, its period started now, when nothing is stored or the
+        /// stored data cannot be read.
         /// </summary>
         public static GemMineTreasureSaveData Load()
         {
@@ -88,6 +89,7 @@ namespace WelbeVel.Hub
             if (outData == null)
             {
                 outData = new GemMineTreasureSaveData();
+                outData.ResetTime();
             }
 
             return outData;

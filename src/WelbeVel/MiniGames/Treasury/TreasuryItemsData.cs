@@ -27,8 +27,9 @@ namespace WelbeVel.MiniGames.Treasury
         public List<TreasureInfoSaveData> TreasureSaveData { get; set; }
 
         /// <summary>
-        /// The multiplier parameter is not used here. When save is false the new chest is returned
-        /// but never added to TreasureSaveData.
+        /// The chest's value is one per GemPerSecondRatio seconds of its wait, times multiplier,
+        /// rounded up. When save is false the new chest is returned but never added to
+        /// TreasureSaveData.
         /// </summary>
         public TreasureInfoSaveData GetNewRandom(bool slotOnly, bool save, float multiplier = 1)
         {
@@ -36,6 +37,7 @@ namespace WelbeVel.MiniGames.Treasury
             // An empty TreasureChest list throws on the indexer below.
             int chestIndex = (int)Mathf.Floor(UnityEngine.Random.Range(0, TreasureChest.Count));
             var data = GetNewFixed(TreasureChest[chestIndex].Id, slotOnly);
+            data.Value = Mathf.CeilToInt(TreasureChest[chestIndex].WaitTime * multiplier / GemPerSecondRatio);
             // Loads lazily so the Add below has a list even if OnEnable has not run yet.
             if (TreasureSaveData == null)
             {
@@ -229,8 +231,8 @@ namespace WelbeVel.MiniGames.Treasury
         }
 
         /// <summary>
-        /// Only the first chest with this id is removed. The entry is taken out of the list before
-        /// the overload runs, and nothing is saved here.
+        /// Only the first chest with this id is removed. The entry is taken out of the list, and the
+        /// list saved, before the overload runs.
         /// </summary>
         public virtual List<TreasureItem> OpenTreasure(string id)
         {
@@ -239,6 +241,7 @@ namespace WelbeVel.MiniGames.Treasury
             {
                 var data = TreasureSaveData[index];
                 TreasureSaveData.RemoveAt(index);
+                Save();
                 return OpenTreasure(data);
             }
             return null;

@@ -170,10 +170,8 @@ public class CoreTests : EngineTest
     {
         OpenMenu();
         var relay = new GameObject("Selection").AddComponent<LoadInScenesEvents>();
-        var button = new GameObject("Special" + special).AddComponent<UIButton>();
-        button.onClick.AddListener(() => relay.SpecialMission(special));
 
-        UIInput.Click(button.gameObject);
+        Click("Special" + special, () => relay.SpecialMission(special));
         LoadInScenes.Instance.StartScenesSpecial();
         Runner.RunSeconds(1f);
         Assert.True(IsLoaded("SpecialMission" + special) && LoadInScenes.Instance.isSpecialMission);

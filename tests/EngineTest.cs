@@ -41,4 +41,12 @@ public abstract class EngineTest : IDisposable
     }
 
     protected static bool Logged(string text) => Runner.Logs.Exists(l => l.Contains(text));
+
+    // A menu button that makes a choice, clicked.
+    protected static void Click(string name, UnityEngine.Events.UnityAction choice)
+    {
+        var button = new GameObject(name).AddComponent<WelbeVel.UI.UIButton>();
+        button.onClick.AddListener(choice);
+        UIInput.Click(button.gameObject);
+    }
 }

@@ -119,13 +119,6 @@ public class MissionTests : EngineTest
         return relay;
     }
 
-    static void Click(string name, UnityEngine.Events.UnityAction choice)
-    {
-        var button = new GameObject(name).AddComponent<UIButton>();
-        button.onClick.AddListener(choice);
-        UIInput.Click(button.gameObject);
-    }
-
     [Theory]
     [InlineData(false, "800", "3")]
     [InlineData(true, "400", "0")]

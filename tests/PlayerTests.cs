@@ -67,6 +67,8 @@ public class PlayerTests : EngineTest
     {
         Physics.IgnoreLayerCollision(LayerMask.NameToLayer("PlayerFire"), LayerMask.NameToLayer("EnemyDetection"));
         Physics.IgnoreLayerCollision(LayerMask.NameToLayer("PlayerFire"), LayerMask.NameToLayer("PlayerFire"));
+        Physics.IgnoreLayerCollision(LayerMask.NameToLayer("SpecialPower"), LayerMask.NameToLayer("Player"));
+        Physics.IgnoreLayerCollision(LayerMask.NameToLayer("SpecialPower"), LayerMask.NameToLayer("SpecialPower"));
         ControlsUI controls = null;
         Runner.Build(() =>
         {
@@ -315,9 +317,6 @@ public class PlayerTests : EngineTest
     [Fact]
     public void ATorpedoSpecialFromInsideTheHullHitsTheEnemyAndSparesThePlayer()
     {
-        // The project's layer matrix keeps special powers off the player's own hull.
-        foreach (string layer in new[] { "Player", "SpecialPower" })
-            Physics.IgnoreLayerCollision(LayerMask.NameToLayer("SpecialPower"), LayerMask.NameToLayer(layer));
         Mission(player: prefab =>
         {
             prefab.layer = LayerMask.NameToLayer("Player");

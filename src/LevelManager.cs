@@ -303,10 +303,12 @@ public class LevelManager : MonoBehaviour
     }
 
     /// <summary>
-    /// True only right after the current mission was cleared for the first time at this difficulty.
+    /// True only right after the current (or special) mission was cleared for the first time at this difficulty.
     /// </summary>
     public bool DidJustComplete()
     {
+        if (WelbeVel.Singleton<LoadInScenes>.Instance.isSpecialMission)
+            return WelbeVel.Singleton<LoadInScenes>.Instance.CurrentSpecialMission == lastSpecialMissionCompleted;
         if (WelbeVel.Singleton<LoadInScenes>.Instance.CurrentMission == lastNewCompletedLevel)
             return true;
 

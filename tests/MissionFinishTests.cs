@@ -51,7 +51,7 @@ public class MissionFinishTests : EngineTest
     MissionEndScreenHandler screens;
     GameObject skipMenu;
 
-    void FinishScene()
+    void FinishScene(bool special = false)
     {
         Runner.Build(() =>
         {
@@ -70,6 +70,8 @@ public class MissionFinishTests : EngineTest
             new GameObject("SkipButton") { tag = "SkipMenu" }.transform.SetParent(skipMenu.transform);
         });
         Runner.Step();
+        if (special)
+            return;
         var none = new Mission.MissionReward();
         MissionEvents.RegisterMissionData(new Mission.MissionData("", "", 2, none, new Mission.MissionReward(300, 10), none));
     }
@@ -233,6 +235,49 @@ public class MissionFinishTests : EngineTest
         Loaded(campaign, "Essentials", "VictoryAnimation", "DefeatAnimation", mission);
         Assert.Equal(daily != 0, LoadInScenes.Instance.isDailyMission);
         Assert.True(LoadInScenes.Instance.ShowAdvertisement);
+    }
+
+    [Fact]
+    public void ASpecialMissionsFirstClearPaysInFullAndItsReplayAsAReplay()
+    {
+        Menu();
+        EventManager.SetSpecialMission(2);
+        EventManager.SetDifficulty(0);
+        var paid = new List<(int, int)>();
+        for (int run = 0; run < 2; run++)
+        {
+            (int soft, int hard) = (Account.Instance.SoftCurrency, Account.Instance.HardCurrency);
+            LoadInScenes.Instance.StartScenesSpecial();
+            Loaded("SpecialMission2");
+            FinishScene(special: true);
+            Health target = null;
+            Runner.Build(() =>
+            {
+                var data = ScriptableObject.CreateInstance<SpecialMissionDataObject>();
+                (data.EasyMoneyReward, data.EasyGoldReward) = (700, 7);
+                var targets = new GameObject("Targets");
+                foreach (var name in new[] { "Easy", "Normal", "Hard" })
+                    new GameObject(name).transform.SetParent(targets.transform);
+                target = new GameObject("Target").AddComponent<Health>();
+                target.transform.SetParent(targets.transform.Find("Easy"));
+                var condition = new ObjectiveConditionData { ConditionType = ConditionType.DestroyTargets, RequiredTargets = 1 };
+                condition.Destructibles = new[] { targets.AddComponent<MissionDestructibles>() };
+                var mission = new GameObject("SpecialMission").AddComponent<SpecialMission>();
+                typeof(SpecialMission).GetField("Data", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(mission, data);
+                typeof(SpecialMission).GetField("Objectives", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(mission,
+                    new List<MissionObjective> { new MissionObjective { ObjectiveConditionData = new List<ObjectiveConditionData> { condition } } });
+            });
+            Runner.Step();
+            EventManager.EnemyKilled(target.transform);
+            Runner.Step();
+            events.MissionCompleteAnimationFinished();
+            Runner.RunSeconds(8);
+            paid.Add((Account.Instance.SoftCurrency - soft, Account.Instance.HardCurrency - hard));
+            EventManager.LoadMenu();
+            Loaded("GUI");
+        }
+
+        Assert.Equal(new[] { (700, 7), (350, 0) }, paid);
     }
 
     static Image Bar(string name, Transform parent) => Label(name, parent).gameObject.AddComponent<Image>();

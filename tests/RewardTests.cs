@@ -307,6 +307,24 @@ public class RewardTests : EngineTest
     }
 
     [Fact]
+    public void AChestStillUnlockingWhenTheScreenClosesOpensWhenItOpensAfterTheDeadline()
+    {
+        GemMineUI mine = GemMineAfterDays(8);
+        UIInput.Click(mine.TreasureButton.gameObject);
+        Runner.Step();
+        mine.gameObject.SetActive(false);
+        SetClock(Day1.AddDays(9));
+        Runner.RunSeconds(2);
+        Assert.Equal(0, Account.Instance.HardCurrency);
+
+        mine.gameObject.SetActive(true);
+        Runner.RunSeconds(2);
+        Assert.Equal(1, Account.Instance.HardCurrency);
+        Assert.Empty(ScriptableObject.CreateInstance<TreasuryItemsData>().Load());
+        Assert.True(mine.TreasuryUI.activeSelf);
+    }
+
+    [Fact]
     public void GemMineChestButtonWithNoChestWaitingShowsItsTimeAndPaysNothing()
     {
         GemMineUI mine = GemMineAfterDays(6);

@@ -168,6 +168,8 @@ namespace WelbeVel.GemMine
             IAPManager.Instance.OnPurchase.AddListener(OnProductPurchase);
             // Clears any cheat offset each time the panel opens.
             CheatTime = 0;
+            // A chest still unlocking when the panel last closed waits for its deadline again.
+            TreasuryItemsData.GetSavedSlotOnlyTreasureSlots().FindAll(a => a.Unlocking).ForEach(a => StartCoroutine(OpenTreasure(a)));
         }
 
         protected void OnDisable()

@@ -237,6 +237,22 @@ public class MissionFinishTests : EngineTest
         Assert.True(LoadInScenes.Instance.ShowAdvertisement);
     }
 
+    /// A mission object with its data asset and one objective: destroy the given number of easy targets.
+    static MissionDestructibles DestroyObjective(MonoBehaviour mission, ScriptableObject data, int required)
+    {
+        var group = new GameObject("Targets");
+        foreach (var name in new[] { "Easy", "Normal", "Hard" })
+            new GameObject(name).transform.SetParent(group.transform);
+        for (int i = 0; i < required; i++)
+            new GameObject("Target" + i).AddComponent<Health>().transform.SetParent(group.transform.Find("Easy"));
+        var targets = group.AddComponent<MissionDestructibles>();
+        var condition = new ObjectiveConditionData { ConditionType = ConditionType.DestroyTargets, Destructibles = new[] { targets }, RequiredTargets = (uint)required };
+        mission.GetType().GetField("Data", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(mission, data);
+        mission.GetType().GetField("Objectives", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(mission,
+            new List<MissionObjective> { new MissionObjective { ObjectiveConditionData = new List<ObjectiveConditionData> { condition } } });
+        return targets;
+    }
+
     [Fact]
     public void ASpecialMissionsFirstClearPaysInFullAndItsReplayAsAReplay()
     {
@@ -250,25 +266,15 @@ public class MissionFinishTests : EngineTest
             LoadInScenes.Instance.StartScenesSpecial();
             Loaded("SpecialMission2");
             FinishScene(special: true);
-            Health target = null;
+            MissionDestructibles targets = null;
             Runner.Build(() =>
             {
                 var data = ScriptableObject.CreateInstance<SpecialMissionDataObject>();
                 (data.EasyMoneyReward, data.EasyGoldReward) = (700, 7);
-                var targets = new GameObject("Targets");
-                foreach (var name in new[] { "Easy", "Normal", "Hard" })
-                    new GameObject(name).transform.SetParent(targets.transform);
-                target = new GameObject("Target").AddComponent<Health>();
-                target.transform.SetParent(targets.transform.Find("Easy"));
-                var condition = new ObjectiveConditionData { ConditionType = ConditionType.DestroyTargets, RequiredTargets = 1 };
-                condition.Destructibles = new[] { targets.AddComponent<MissionDestructibles>() };
-                var mission = new GameObject("SpecialMission").AddComponent<SpecialMission>();
-                typeof(SpecialMission).GetField("Data", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(mission, data);
-                typeof(SpecialMission).GetField("Objectives", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(mission,
-                    new List<MissionObjective> { new MissionObjective { ObjectiveConditionData = new List<ObjectiveConditionData> { condition } } });
+                targets = DestroyObjective(new GameObject("SpecialMission").AddComponent<SpecialMission>(), data, 1);
             });
             Runner.Step();
-            EventManager.EnemyKilled(target.transform);
+            EventManager.EnemyKilled(targets.DestructibleItems[0]);
             Runner.Step();
             events.MissionCompleteAnimationFinished();
             Runner.RunSeconds(8);
@@ -295,20 +301,8 @@ public class MissionFinishTests : EngineTest
         Transform enemy = null, player = null;
         Runner.Build(() =>
         {
-            var group = new GameObject("Targets");
-            var easy = new GameObject("Easy").transform;
-            easy.SetParent(group.transform);
-            new GameObject("Normal").transform.SetParent(group.transform);
-            new GameObject("Hard").transform.SetParent(group.transform);
-            for (int i = 0; i < 2; i++)
-                new GameObject("Target" + i).AddComponent<Health>().transform.SetParent(easy);
-            targets = group.AddComponent<MissionDestructibles>();
+            targets = DestroyObjective(new GameObject("Mission").AddComponent<Mission>(), ScriptableObject.CreateInstance<MissionDataObject>(), 2);
             targets.Description = "Tanks";
-            var mission = new GameObject("Mission").AddComponent<Mission>();
-            var condition = new ObjectiveConditionData { ConditionType = ConditionType.DestroyTargets, Destructibles = new[] { targets }, RequiredTargets = 2 };
-            typeof(Mission).GetField("Data", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(mission, ScriptableObject.CreateInstance<MissionDataObject>());
-            typeof(Mission).GetField("Objectives", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(mission,
-                new List<MissionObjective> { new MissionObjective { ObjectiveConditionData = new List<ObjectiveConditionData> { condition } } });
 
             var hud = new GameObject("Hud").transform;
             var line = Runner.NewPrefab("Line");

@@ -68,7 +68,7 @@ public class AirCraftController : MonoBehaviour {
 		// fight.
 		if (!headingUp)
 		{
-			var newrotation = Quaternion.FromToRotation(transform.forward, heading);
+			var newrotation = Quaternion.FromToRotation(transform.forward, heading) * transform.rotation;
 
 			// Slerp at 0.1 from the target rotation keeps the result mostly on the new rotation.
 			transform.rotation = Quaternion.Slerp(newrotation, transform.rotation, .1f);

@@ -49,10 +49,9 @@ public class AlphaButtonClickMask : MonoBehaviour, ICanvasRaycastFilter
         RectTransformUtility.ScreenPointToLocalPointInRectangle(
             _image.rectTransform, sp, eventCamera, out localPos);
 
-        // Adding 1 maps local coordinates into 0..1 only when the pivot sits at the top-right;
-        // with another pivot the result falls outside that range.
-        var tex_coord_01 = new Vector2(1f + localPos.x / _image.rectTransform.rect.width,
-                                    1f + localPos.y / _image.rectTransform.rect.height);
+        // Adding the pivot maps local coordinates into 0..1 for any pivot position.
+        var tex_coord_01 = new Vector2(_image.rectTransform.pivot.x + localPos.x / _image.rectTransform.rect.width,
+                                    _image.rectTransform.pivot.y + localPos.y / _image.rectTransform.rect.height);
 
 
         // Offsets into the sprite's rectangle so atlas-packed sprites sample their own region.

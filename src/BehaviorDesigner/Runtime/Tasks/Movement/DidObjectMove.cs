@@ -45,7 +45,7 @@ namespace BehaviorDesigner.Runtime.Tasks.Movement
                 inRange = false;
             }
 
-            if ( inRange && distance < radius && !pauzeDistance) {
+            if ( inRange && !pauzeDistance) {
                 // Only one timer runs at a time.
                 pauzeDistance = true;
                 StartCoroutine(StaysOnPosition());

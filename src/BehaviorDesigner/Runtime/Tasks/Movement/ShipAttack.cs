@@ -114,6 +114,7 @@ namespace BehaviorDesigner.Runtime.Tasks.Movement {
             //distance
             lastDistance = 0;
             objectdistance = new List<float>();
+            objects.RemoveAll(o => o == null);
             for (int i = 0; i < objects.Count; i++)
             {
                 objectdistance.Add(Vector3.SqrMagnitude(transform.position - objects[i].transform.position));

@@ -120,6 +120,8 @@ namespace BehaviorDesigner.Runtime.Tasks.Movement {
         /// </summary>
         public GameObject choseTarget() {
 
+            objects.RemoveAll(o => o == null);
+
             //distance
             lastDistance = 0;
             objectdistance = new List<float>();

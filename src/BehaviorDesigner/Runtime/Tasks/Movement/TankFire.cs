@@ -28,11 +28,12 @@ namespace BehaviorDesigner.Runtime.Tasks.Movement {
             if (_characterShip == null ||Target.Value == null) return TaskStatus.Failure;            
 
             //select gun 
+            bool matched = false;
             foreach (Fireable fireable in _characterShip.Fireables)
             {
-                // The first fireable that matches the slot, or any fireable when AllGuns is set,
-                // ends the tick with Success. So at most one gun fires per tick, and a match that
-                // is not an EnemyFireable still returns Success without firing.
+                // The first fireable that matches the slot ends the tick with Success; when AllGuns
+                // is set, every fireable fires and the tick ends with Success. A match that
+                // is not an EnemyFireable still counts as Success without firing.
                 if (fireable.SlotType == SlotType || AllGuns) {
                     if (fireable != null && fireable is EnemyFireable) {
 
@@ -49,12 +50,13 @@ namespace BehaviorDesigner.Runtime.Tasks.Movement {
                         script.Attack(closesPoint, Target.Value.transform,!UseSpread);
                     }
 
-                    return TaskStatus.Success;
+                    matched = true;
+                    if (!AllGuns) return TaskStatus.Success;
                 }
             }
 
             // Running is returned only when no fireable matches.
-            return TaskStatus.Running;
+            return matched ? TaskStatus.Success : TaskStatus.Running;
         }
     }
 }

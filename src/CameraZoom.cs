@@ -33,6 +33,9 @@ public class CameraZoom : MonoBehaviour
     private float defaultHeight;
     private GameCamera gameCamera;
     int zoomLv;
+    // True while the pitch is lowered by the offset. The camera's starting pitch counts as
+    // lowered, so Init's Zoom(0) raises it once, as before.
+    bool rotationOffsetApplied = true;
 
     float oldXSensitivity;
     float oldYSensitivity;
@@ -124,12 +127,16 @@ public class CameraZoom : MonoBehaviour
             case ZoomType.FieldOfView:
                 ZoomFoVType(_lv);
 
-                // Level 0 adds the offset back and any other level subtracts it, so stepping
-                // between two zoomed levels subtracts it twice.
-                var rotationoffsetVector = _lv == 0? 
-                    new Vector3(rotationOffset, 0, 0): new Vector3 (-rotationOffset, 0, 0);
+                // Level 0 adds the offset back and any other level subtracts it, only when the
+                // zoomed state changes.
+                if ((_lv != 0) != rotationOffsetApplied)
+                {
+                    var rotationoffsetVector = _lv == 0? 
+                        new Vector3(rotationOffset, 0, 0): new Vector3 (-rotationOffset, 0, 0);
 
-                gameCamera.CurrentMovementRotation += rotationoffsetVector;
+                    gameCamera.CurrentMovementRotation += rotationoffsetVector;
+                    rotationOffsetApplied = _lv != 0;
+                }
 
                 break;
 
@@ -200,13 +207,18 @@ public class CameraZoom : MonoBehaviour
     }
 
     /// <summary>
-    /// VisionBlock is shown by EnableScope but never hidden here.
+    /// Hides the scope and the VisionBlock shown by EnableScope.
     /// </summary>
     void DisableScope()
     {
         if (scope != null)
         {
             scope.SetActive(false);
+        }
+
+        if (VisionBlock != null)
+        {
+            VisionBlock.SetActive(false);
         }
     }
 

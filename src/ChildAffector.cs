@@ -69,11 +69,11 @@ public class ChildAffector : MonoBehaviour
             rt.localScale = new Vector3(ScaleFrom, ScaleFrom, 1f);
 
             //to
-            rt.DOScale(1f, FlashToDuration).SetDelay(i * ChildDelay).SetEase(Ease.Linear);
-            images[i].DOColor(FlashToColor, FlashToDuration).SetDelay(i * ChildDelay);
+            rt.DOScale(1f, FlashToDuration).SetDelay(i * ChildDelay).SetEase(Ease.Linear).SetUpdate(true);
+            images[i].DOColor(FlashToColor, FlashToDuration).SetDelay(i * ChildDelay).SetUpdate(true);
             // The end fade does not wait for the child's flash delay; with ChildDelay 1, EndDelay
             // 1 and FlashToDuration 1, child 2 flashes at 2s and fades to the end colour from 3s.
-            images[i].DOColor(EndColor, ToEndDuration).SetDelay(FlashToDuration + (EndDelay * i));
+            images[i].DOColor(EndColor, ToEndDuration).SetDelay(FlashToDuration + (EndDelay * i)).SetUpdate(true);
         }
     }
 

@@ -144,9 +144,13 @@ public class DefendTerritoryObjective : MonoBehaviour
     {
         MissionEvents.OnObjectiveComplete += OnObjectiveComplete;
 
-        // Resetting the weight on enable allows spawning to start again. This does not clear
-        // spawnedEnemyData, so kills of enemies spawned earlier still subtract their weight.
+        // Rebuilding the weight on enable from enemies still present allows spawning to start
+        // again within the cap. This does not clear spawnedEnemyData, so kills of enemies spawned
+        // earlier still subtract their weight.
+        spawnedEnemyData.RemoveAll(x => x.EnemyTransform == null);
         currentWeight = 0;
+        for (int i = 0; i < spawnedEnemyData.Count; i++)
+            currentWeight += spawnedEnemyData[i].EnemyWeight;
         EventManager.OnEnemyKilled += OnEnemyKilled;
 
         for (int i = 0; i < spawnLocations.Length; i++)

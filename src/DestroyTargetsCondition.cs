@@ -18,6 +18,7 @@ public class DestroyTargetsCondition : ObjectiveCondition
 	public readonly bool useSeperateRequiredTargets;
 
 	private uint destinationReachedTargets;
+	private bool conditionResolved;
 	public uint destroyedTargets { get; protected set; }
 	public uint[] groupDestroyedTargets { get; protected set; }
 
@@ -113,8 +114,9 @@ public class DestroyTargetsCondition : ObjectiveCondition
 			return;
 		}
 		destinationReachedTargets++;
-		if(destinationReachedTargets >= requiredTargets)
+		if(_active && !conditionResolved && destinationReachedTargets >= requiredTargets)
 		{
+			conditionResolved = true;
 			if(GlobalConditionFail != null)
 				GlobalConditionFail();
 			if(ConditionFail != null)
@@ -179,6 +181,7 @@ public class DestroyTargetsCondition : ObjectiveCondition
 	/// </summary>
 	void TargetsDestroyed()
 	{
+		conditionResolved = true;
 		EventManager.OnEnemyKilled -= OnTargetKilled;
 
 		if (GlobalConditionSuccess != null)

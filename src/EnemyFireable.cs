@@ -87,9 +87,9 @@ public class EnemyFireable : Fireable {
             // projectedPosition.
             GetProjectedPosition(difficulty);
         }
-        // A zero projection falls back to the target's position. Once a projection is set, it
-        // stays in use for later targets too.
-        OnFireCommand(projectedPosition != Vector3.zero ? projectedPosition : target.position);
+        // A zero projection falls back to the target's position. The projection is only used
+        // when the target is the player.
+        OnFireCommand(target.CompareTag("Player") && projectedPosition != Vector3.zero ? projectedPosition : target.position);
     }
 
     private Vector3 GetProjectedPosition(DifficultyType type)

@@ -149,7 +149,7 @@ public class EnemyTankAI : Enemy {
 
     protected void OnCollisionBack(Collider collision, bool OnCollision) {
         // Hitting something behind ends reversing immediately.
-        if(DriveBackwardsIfStuck && Layer != (Layer & (1 << collision.gameObject.layer)) && OnCollision == true) {
+        if(DriveBackwardsIfStuck && Layer != (Layer | (1 << collision.gameObject.layer)) && OnCollision == true) {
             ResetDrivingBack();
         }
     }

@@ -154,6 +154,7 @@ public class GaragePlayer : CharacterShip {
     /// </summary>
     public override void SpawnShip(string ID) {
         fetchGunMaterial = true;
+        _shiptMaterial = _tracksMaterial = _LockedShaderMaterial = null;
         base.SpawnShip(ID);
         shipInfo = GetComponentInChildren<ShipInfo>();
         if (shipInfo != null) {
@@ -213,7 +214,7 @@ public class GaragePlayer : CharacterShip {
     public void CreateNewSet(UpgradeSlotType slot, int level, bool selected) {
         switch (slot) {
             case UpgradeSlotType.PrimairyGun:
-                SetGunShader(selected? ShipSeletedMaterial : _defaultGunMaterial);
+                SetGunShader(selected && _defaultGunMaterial != null ? System.Array.ConvertAll(_defaultGunMaterial, m => SeletedGunMaterial) : _defaultGunMaterial);
                 break;
             case UpgradeSlotType.SecondaryGun:
                 foreach (var fireable in GetComponents<Fireable>()) {

@@ -13,6 +13,10 @@ public class GetPlayerTestScript : MonoBehaviour {
         EventManager.OnRegisterPlayer += RegisterPlayer;
     }
 
+    private void OnDisable() {
+        EventManager.OnRegisterPlayer -= RegisterPlayer;
+    }
+
     private void RegisterPlayer(Transform trans) {
         var target = new SharedGameObject();
         // Throws if the registered transform has no Player component.

@@ -217,11 +217,11 @@ public class Gun : MonoBehaviour
     public void SetRotationLimit(Vector2 limit)
     {
         startY = transform.localEulerAngles.y;
-        // localEulerAngles gives 0..360, so a limit below zero at startY 0 is expressed from 360.
+        // localEulerAngles gives 0..360, so both limits are wrapped into 0..360.
         // Example: limit (-40, 11) at startY 0 gives (320, 11), which is inverted. At startY 90 it
         // gives (50, 101), which is not inverted.
-        float X = startY > -0.01f && startY < 0.01f ? 360 + limit.x : startY + limit.x;
-        RotationLimit = new Vector2(X, startY + limit.y);
+        float X = Mathf.Repeat(startY + limit.x, 360);
+        RotationLimit = new Vector2(X, Mathf.Repeat(startY + limit.y, 360));
         inverted = RotationLimit.x > RotationLimit.y;
         if (DoDebug)
         {

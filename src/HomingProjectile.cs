@@ -115,7 +115,8 @@ public class HomingProjectile : Projectile
 		}
 		else
 		{
-			SetTarget(FindObjectOfType<Enemy>().transform);
+			var anyEnemy = FindObjectOfType<Enemy>();
+			SetTarget(anyEnemy != null ? anyEnemy.transform : null);
 		}
 	}
 

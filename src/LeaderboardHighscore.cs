@@ -113,9 +113,10 @@ public class LeaderboardHighscore : MonoBehaviour {
 
                     Debug.Log("Load global rank success");
 
-                    // PostScore reports the current endless kills, not this stored value.
-                    if (SecurePlayerPrefs.GetInt("EndlessKills", 0) > data.PlayerScore.value) {
-                        PostScore();
+                    // The stored kills are reported directly when they beat the remote best.
+                    int storedKills = SecurePlayerPrefs.GetInt("EndlessKills", 0);
+                    if (storedKills > data.PlayerScore.value) {
+                        Social.ReportScore(storedKills, id, success => { Debug.Log("Post score success: " + success); });
                     }
                 });
 

@@ -135,7 +135,8 @@ public class LoadInScenes : Singleton<LoadInScenes>
     private void EventManager_SetSpecialMission(int item)
     {
         CurrentSpecialMission = item;
-        // isDailyMission is not cleared here, so a daily flag left over from before stays set.
+        // Choosing a special mission clears the daily flag.
+        isDailyMission = false;
         isSpecialMission = true;
 
     }
@@ -225,10 +226,10 @@ public class LoadInScenes : Singleton<LoadInScenes>
                 }
             }
 
-            if (forceUnload ||
+            if ((forceUnload ||
                 (!isMission &&
                  lastMissionOfCampaign &&
-                 campaign >= 0) &&
+                 campaign >= 0)) &&
                  SceneManager.GetSceneByName(currentCampaign).isLoaded)
             {
                 SceneManager.UnloadSceneAsync(currentCampaign);
@@ -321,9 +322,18 @@ public class LoadInScenes : Singleton<LoadInScenes>
 
         // Loading the campaign in Single mode only when it is absent keeps the level geometry when
         // moving within the same campaign.
-        if (!SceneManager.GetSceneByName("Campaign" + GetCampaignName(CurrentCampaign)).isLoaded)
+        string campaignScene = "Campaign" + GetCampaignName(CurrentCampaign);
+        if (isSpecialMission)
         {
-            asyncOperators.Add(SceneManager.LoadSceneAsync("Campaign" + GetCampaignName(CurrentCampaign), LoadSceneMode.Single));
+            campaignScene = "CampaignBulge";
+        }
+        else if (isDailyMission)
+        {
+            campaignScene = dmNumber < 11 ? "CampaignBaltics" : (dmNumber < 18 ? "CampaignElAlamein" : "CampaignBulge");
+        }
+        if (!SceneManager.GetSceneByName(campaignScene).isLoaded)
+        {
+            asyncOperators.Add(SceneManager.LoadSceneAsync(campaignScene, LoadSceneMode.Single));
         }
 
         asyncOperators.Add(SceneManager.LoadSceneAsync("Essentials", LoadSceneMode.Additive));
@@ -376,6 +386,7 @@ public class LoadInScenes : Singleton<LoadInScenes>
         CurrentMission = dmNumber;
         CurrentCampaign = GetCampaign(dmNumber);
         isDailyMission = true;
+        isSpecialMission = false;
 
         DOTween.KillAll(false);
 

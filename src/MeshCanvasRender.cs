@@ -48,6 +48,9 @@ public class MeshCanvasRender : Graphic {
             vertex.uv0 = uv[index];
             vertex.normal = normals[index];
             vh.AddVert(vertex);
+            if (i % 3 == 2) {
+                vh.AddTriangle(i - 2, i - 1, i);
+            }
         }
     }
 

@@ -14,8 +14,10 @@ namespace UnityEngine.UI
     public class VertexHelper
     {
         internal readonly List<UIVertex> vertices = new List<UIVertex>();
-        public void Clear() => vertices.Clear();
+        internal readonly List<int> indices = new List<int>();
+        public void Clear() { vertices.Clear(); indices.Clear(); }
         public void AddVert(UIVertex v) => vertices.Add(v);
+        public void AddTriangle(int a, int b, int c) => indices.AddRange(new[] { a, b, c });
     }
 
     [RequireComponent(typeof(RectTransform)), RequireComponent(typeof(CanvasRenderer))]

@@ -176,10 +176,10 @@ public class Mission : MonoBehaviour
         // by reference into Begin.
         globalObjective = new GlobalMissionObjective(GlobalConditions);
         globalObjective.Begin();
-        StartCurrentObjective();
-        // Set only after the first objective has started, so Update never ticks an objective that
-        // has not begun.
+        // Set before the first objective starts, so an objective that ends inside Begin clears it
+        // again and a finished mission never stays active.
         active = true;
+        StartCurrentObjective();
         MissionEvents.MissionBegin();
     }
 

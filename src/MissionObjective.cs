@@ -21,15 +21,18 @@ public class MissionObjective
     protected bool active = false;
 
     /// <summary>
-    /// Counts the conditions of this objective.
+    /// Counts the complete conditions of this objective.
     /// </summary>
     public int ObjectiveConditionCompleteCount()
     {
-        // Counts every condition slot, null entries included, whether or not it is complete.
+        // Counts only condition slots that are set and complete.
         int Count = 0;
         foreach (ObjectiveCondition Condition in objectiveConditions)
         {
-            Count++;
+            if (Condition != null && Condition.Complete)
+            {
+                Count++;
+            }
         }
         return Count;
     }
@@ -115,6 +118,7 @@ public class MissionObjective
                 if(isAlreadyComplete)
                 {
                     objectiveConditions[i].ConditionSuccess();
+                    break;
                 }
             }
         }

@@ -22,6 +22,8 @@ public class MissionTimeSliderUI : MonoBehaviour
 
     private void OnEnable()
     {
+        EventManager.OnSetObjectiveTimeLimit -= SetObjectiveTimeLimit;
+        EventManager.OnHideObjectiveTimeLimit -= OnHideObjectiveTimeLmit;
         EventManager.OnSetObjectiveTimeLimit += SetObjectiveTimeLimit;
         EventManager.OnHideObjectiveTimeLimit += OnHideObjectiveTimeLmit;
     }

@@ -34,8 +34,8 @@ public class PathShell : Projectile
     /// </summary>
     public void DoPath(Vector3 start, Vector3 target)
     {
-        // Holds exactly three points, so the path must have no more than three waypoints.
-        Vector3[] path = new Vector3[3];
+        // Holds one point per waypoint of the path component.
+        Vector3[] path = new Vector3[Path.wps.Count];
        
         PathType type = PathType.CatmullRom;
         PathMode mode = PathMode.Full3D;

@@ -11,11 +11,20 @@ public class PlayerFireable : Fireable
     private Transform curTarget;
     private DifficultyType difficulty;
     private Vector2 AimPos;
+    private bool started;
 
     private void OnEnable()
     {
         EventManager.OnAimPositionChanged += EventManager_OnAimChanged;
         EventManager.OnPickup += EventManager_OnPickup;
+
+        // Start makes the first input subscriptions; later enables restore them.
+        if (started && Controllable)
+        {
+            EventManager.OnTargetChanged += EventManager_OnTargetChanged;
+            EventManager.OnFireInput += FireCommand;
+            EventManager.OnCameraYawChanged += EventManager_OnCameraYawChanged;
+        }
     }
 
     protected override void Start()
@@ -51,6 +60,7 @@ public class PlayerFireable : Fireable
 
         // Read in Start, so a difficulty change takes effect only on ships started afterwards.
         difficulty = (DifficultyType)LoadInScenes.Instance.Difficulty;
+        started = true;
     }
 
     private void OnDisable()

@@ -47,9 +47,18 @@ public class PlayerShip : CharacterShip
 
     }
 
+    protected override void OnDisable()
+    {
+        base.OnDisable();
+        EventManager.OnBrakeInputChanged -= EventManager_OnBrakeInputChanged;
+        EventManager.OnSteeringInputChanged -= EventManager_OnSteeringInputChanged;
+        EventManager.OnThrottleInputChanged -= EventManager_OnThrottleInputChanged;
+    }
+
     protected override void Update()
     {
         base.Update();
+        if (ShipObject != null) Bank();
     }
 
     protected override void Start()

@@ -60,10 +60,10 @@ public class Projectile : MonoBehaviour
         if (health == null) health = collision.transform.GetComponentInParent<Health>(); //extra search incase
         if (health != null)
         {
-            // Damage is applied before lastAttacker is set, so a lethal hit's death handling sees
-            // the previous attacker.
-            health.TakeDamage(damage);
+            // lastAttacker is set before damage is applied, so a lethal hit's death handling sees
+            // this shot's ship.
             health.lastAttacker = shipOrigin;
+            health.TakeDamage(damage);
             if(onHitEnemyCallback != null)
             {
                 onHitEnemyCallback(collision.contacts[0].point);
@@ -96,9 +96,11 @@ public class Projectile : MonoBehaviour
 
     protected void RadialDamage(Health healthHitObj)
     {
-        // The layer value is used as the mask, so only colliders whose layers match those bits are
-        // found.
-        Collider[] nearbyObjs = Physics.OverlapSphere(transform.position, DamageRadius, gameObject.layer);
+        // Splash reaches the layers that this projectile's layer collides with in the layer matrix.
+        int mask = 0;
+        for (int l = 0; l < 32; l++)
+            if (!Physics.GetIgnoreLayerCollision(gameObject.layer, l)) mask |= 1 << l;
+        Collider[] nearbyObjs = Physics.OverlapSphere(transform.position, DamageRadius, mask);
         List<Health> alreadyDamaged = new List<Health>();
         alreadyDamaged.Add(healthHitObj);
 

@@ -79,7 +79,7 @@ public class ProtectTargetsCondition : ObjectiveCondition
         {
             destinationReachedTargets++;
 
-            if (destinationReachedTargets >= requiredAliveTargets) //Have enough targets reached its destination?
+            if (_active && destinationReachedTargets >= requiredAliveTargets) //Have enough targets reached its destination?
             {
                 GlobalConditionSuccess?.Invoke();
                 ConditionSuccess?.Invoke();

@@ -44,6 +44,8 @@ public class Radar : MonoBehaviour {
 
     public void ResetRadar()
     {
+        foreach (Blip blip in Blips)
+            Destroy(blip.image.gameObject);
         Blips.Clear();
     }
 

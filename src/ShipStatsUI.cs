@@ -163,8 +163,9 @@ public class ShipStatsUI : MonoBehaviour
         PlayerShipData newData = GarageMenu.CurrentItem.PlayerShipData;
         if (newData != null)
         {
-            // This relies on _currentStats, which UpdateSlider sets.
-            float value = GetUpgradeLevel(newData.GetUpgradeLevel(SlotType, true), newData.GetUpgradeLevel(SlotType, false), _currentStats.GetUpgrade(SlotType).Level);
+            // This reads the stats of the current ship directly, so it works before UpdateSlider has run.
+            ShipStats stats = GarageMenu.CurrentItem.ShipStats;
+            float value = GetUpgradeLevel(newData.GetUpgradeLevel(SlotType, true), newData.GetUpgradeLevel(SlotType, false), stats.GetUpgrade(SlotType).Level);
             float total = GetcommanderLevel(); 
 
             SetCurrentLevelText(value);

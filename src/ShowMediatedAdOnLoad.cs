@@ -103,6 +103,6 @@ public class ShowMediatedAdOnLoad : MonoBehaviour, IShowAd
 
     public void InvokeClose()
     {
-        this.OnCloseCallBack();
+        if (this.OnCloseCallBack != null) { this.OnCloseCallBack(); }
     }
 }

@@ -169,8 +169,9 @@ public class SpecialMission : MonoBehaviour
 		globalObjective = new GlobalMissionObjective(GlobalConditions);
 		globalObjective.Begin();
 
-		StartCurrentObjective();
+		// Set before the first objective starts, so an objective that ends inside Begin clears it again.
 		active = true;
+		StartCurrentObjective();
 		MissionEvents.MissionBegin();
 	}
 

@@ -105,10 +105,10 @@ public class TrackMovement : MonoBehaviour
                     float _speed = ScrollSpeed * Time.deltaTime * percentSpeed1;
                     // The inner track runs at CompensationSpeed of the outer, e.g. 0.5 makes it
                     // half as fast.
-                    leftOffset += _speed * CompensationSpeed;
-                    rightOffset += _speed;
-                    RotateWheels(LeftWheels, -1, _speed * CompensationSpeed);
-                    RotateWheels(RightWheels, -1, _speed);
+                    leftOffset -= _speed * CompensationSpeed;
+                    rightOffset -= _speed;
+                    RotateWheels(LeftWheels, 1, _speed * CompensationSpeed);
+                    RotateWheels(RightWheels, 1, _speed);
                 }
             }
             else if (controller.steerInput > 0)

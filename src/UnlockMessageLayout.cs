@@ -26,9 +26,8 @@ public class UnlockMessageLayout : MonoBehaviour
     public void open(System.Action checkoutCallback)
     {
         tab.SetActive(true);
-        // Callbacks are added rather than replaced, so opening twice runs the checkout callback
-        // twice.
-        this.checkoutCallback += checkoutCallback;
+        // The callback is replaced, so only the one given to the latest open runs on checkout.
+        this.checkoutCallback = checkoutCallback;
     }
 
     public void close()

@@ -11,7 +11,7 @@ public class WaterLichtSource : MonoBehaviour {
 	void Update () {
         if(LichtSource!=null && WaterMaterial!=null)
       {
-            WaterMaterial.SetVector("_WorldLightDir", transform.rotation * Vector3.forward );
+            WaterMaterial.SetVector("_WorldLightDir", LichtSource.rotation * Vector3.forward );
 
         }
     }

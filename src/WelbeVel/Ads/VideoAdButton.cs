@@ -77,7 +77,8 @@ namespace WelbeVel.Ads
             if (TimeEvents.GetLastTimeCheck().TimeSuccesfullChecked)
             {
                 button.Interactable = t == 0 ? false : true;
-                NotificationIcon.SetActive(true);
+                if (NotificationIcon != null)
+                    NotificationIcon.SetActive(t != 0);
             }
             else
             {

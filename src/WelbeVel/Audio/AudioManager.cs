@@ -70,7 +70,7 @@ namespace WelbeVel.Audio
             aud.bypassReverbZones = true;
             aud.bypassListenerEffects = true;
             aud.spatialBlend = 0;
-            aud.outputAudioMixerGroup = MasterMixer.FindMatchingGroups(name)[0];
+            aud.outputAudioMixerGroup = MasterMixer != null ? MasterMixer.FindMatchingGroups(name)[0] : null;
             return aud;
         }
 

@@ -170,6 +170,8 @@ namespace WelbeVel.GamerServices.DailyReward.Controller
         private void SetRewarded()
         {
             model.CurrentDay++;
+            // The reward of this check is granted, so a later time check does not grant it again.
+            rewardAvailable = false;
             onRewarded(model.CurrentDay);
             
             // Only days below MaxDays are saved here; reaching MaxDays without ResetAfterMaxDays

@@ -40,8 +40,8 @@ namespace WelbeVel.GamerServices.DailyReward.Service
         {
             CultureInfo cultureInfo = CultureInfo.CreateSpecificCulture("en-GB");
             // Dates are read and written with en-GB so the stored string parses the same on any
-            // device locale. The MinValue fallback is also written with the device culture.
-            return DateTime.Parse(loadSave.GetString(LAST_REWARDED_TIME_PREFIX, DateTime.MinValue.ToString()), cultureInfo);
+            // device locale. The MinValue fallback is also written with en-GB.
+            return DateTime.Parse(loadSave.GetString(LAST_REWARDED_TIME_PREFIX, DateTime.MinValue.ToString(cultureInfo)), cultureInfo);
         }
 
         public void SaveCurrentDay(int day)
@@ -63,8 +63,7 @@ namespace WelbeVel.GamerServices.DailyReward.Service
 
         public bool CheckInternetConnectivity()
         {
-            // Only the first 80 characters are read, so the check depends on the marker appearing
-            // that early in the page.
+            // The whole page is read, so the marker may appear anywhere in it.
             string html = GetHtmlFromUrl(ConnectivityUrl);
 
             if(html == string.Empty)
@@ -95,12 +94,7 @@ namespace WelbeVel.GamerServices.DailyReward.Service
                     {
                         using (StreamReader sr = new StreamReader(thePage.GetResponseStream()))
                         {
-                            char[] charContent = new char[80];
-                            sr.Read(charContent, 0, charContent.Length);
-                            foreach (char charText in charContent)
-                            {
-                                html += charText;
-                            }
+                            html = sr.ReadToEnd();
                             return html;
                         }
                     }

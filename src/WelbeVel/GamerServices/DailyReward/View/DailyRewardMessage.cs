@@ -46,7 +46,7 @@ namespace WelbeVel.GamerServices.DailyReward.View
             
             // CurrentDay - 1 is -1 on day 0, which goes out of range once claimedRewards has been
             // created.
-            if (!Model.RewardClaimed(model.CurrentDay - 1))
+            if (model.CurrentDay > 0 && !Model.RewardClaimed(model.CurrentDay - 1))
             {
                 if(!Model.RewardClaimed(model.CurrentDay - 1))
                 {

@@ -104,12 +104,12 @@ namespace WelbeVel.GemMine
 
         /// <summary>
         /// Returns the next threshold for the progress label. Thresholds are 35, 70, 105 and 140,
-        /// capped at index 3. For 80 gems the index is ceil(40/35)=2, giving 105. At exactly 105
+        /// capped at index 3. For 80 gems the index is ceil(46/35)=2, giving 105. At exactly 105
         /// the next threshold, 140, is returned.
         /// </summary>
         public static int GetNextRequiredGems(int gemValue)
         {
-            var requiredIndex = Mathf.CeilToInt((gemValue - 40) / 35f);
+            var requiredIndex = Mathf.CeilToInt((gemValue - 34) / 35f);
 
             var maxRequiredGems = GetRequiredGems(3);
 

@@ -197,7 +197,7 @@ namespace WelbeVel.GemMine
             GeneratedRewardSaveData rewardSaveData = _saveData.GenerateRewards[index];
             GemMineCollectButton collectButton = _collectButtons[index];
             // Only UnLocked rewards react. Locked and Collected rewards ignore the click.
-            if (rewardSaveData.State == RewardState.UnLocked)
+            if (rewardSaveData.State == RewardState.UnLocked && _effectWaitButton != index)
             {
                 // SetUpdate(true) makes the 0.6 s delay use unscaled time, so it still fires when
                 // the game is paused.

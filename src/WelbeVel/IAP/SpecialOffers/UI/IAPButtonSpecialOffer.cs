@@ -93,6 +93,7 @@ namespace WelbeVel.IAP.SpecialOffers.UI
             {
                 if (product == null || !isSpecialOffer)
                 {
+                    IAPProduct = defaultProduct;
                     SetSpecialOfferInformation(false);
                     SetButtonInfo();
 

@@ -174,6 +174,7 @@ namespace WelbeVel.IO
 
                 threadCompleted = false;
                 currentState = IOState.Loading;
+                waitingStates.Add(IOState.Loading);
                 thread.DoWork += LoadThread;
                 thread.RunWorkerAsync();
             }
@@ -244,6 +245,7 @@ namespace WelbeVel.IO
                 {
                     threadCompleted = false;
                     currentState = IOState.Saving;
+                    waitingStates.Add(IOState.Saving);
 
                     threadSaveData = data;
                     thread.DoWork += SavingThread;

@@ -40,9 +40,10 @@ namespace WelbeVel.InfoScreens.Impl
         {
             if (_instance != null)
             {
-                // Destroy is deferred and execution continues, so the newer object still
-                // overwrites _instance.
+                // Destroy is deferred and execution continues, so return to keep the
+                // existing _instance.
                 Destroy(gameObject);
+                return;
             }
 
             _instance = this;

@@ -7,6 +7,7 @@ namespace WelbeVel.MoreGames
     {
         public float Speed;
         public TweenRotationDirection direction;
+        private Tween tween;
 
         /// <summary>
         /// One full turn every Speed seconds, repeating forever and ignoring timeScale; needs a
@@ -14,7 +15,13 @@ namespace WelbeVel.MoreGames
         /// </summary>
         private void OnEnable()
         {
-            (transform as RectTransform).DORotate(new Vector3(0, 0, (direction == TweenRotationDirection.CW) ? -360 : 360),Speed, RotateMode.FastBeyond360).SetLoops(-1, LoopType.Incremental).SetEase(Ease.Linear).SetUpdate(true);
+            tween = (transform as RectTransform).DORotate(new Vector3(0, 0, (direction == TweenRotationDirection.CW) ? -360 : 360),Speed, RotateMode.FastBeyond360).SetLoops(-1, LoopType.Incremental).SetEase(Ease.Linear).SetUpdate(true);
+        }
+
+        private void OnDisable()
+        {
+            tween?.Kill();
+            tween = null;
         }
     }
 }

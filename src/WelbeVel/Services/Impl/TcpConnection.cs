@@ -14,7 +14,7 @@ namespace WelbeVel.Services.Impl
             get { return this._error; }
         }
 
-        private readonly TcpClient _client;
+        private TcpClient _client;
         private readonly int _timeOut;
         private readonly string _hostName;
         private readonly int _port;
@@ -38,6 +38,9 @@ namespace WelbeVel.Services.Impl
 
         public bool Connect(Action<NetworkStream> callback)
         {
+            this._client.Close();
+            this._client = new TcpClient();
+            this._error = string.Empty;
             State state = new State(this._client, true);
 
             // Asynchronous connect

@@ -95,7 +95,7 @@ namespace WelbeVel.SpinTheWheel
 				// The previous winner's weight is meant to be cut to a third. For example, weights
 				// 30, 10 and 60 give a total of 100, and a roll of 35 picks index 1.
 				if(_lastGenerateItem == i) {
-					_chancesOfWinningCurrentItem = Mathf.RoundToInt( Mathf.Max( _chancesOfWinningCurrentItem / 3f, 0 ) );
+					_chancesOfWinningCurrentItem = Mathf.RoundToInt( Mathf.Max( (int)item.ChancesOfWinning / 3f, 0 ) );
 				}else{
 					_chancesOfWinningCurrentItem = (int)item.ChancesOfWinning;
 				}
@@ -115,7 +115,7 @@ namespace WelbeVel.SpinTheWheel
                 WheelItemBase entry = WheelItems[i];
 
 				if(_lastGenerateItem == i) {
-					_chancesOfWinningCurrentItem = Mathf.RoundToInt( Mathf.Max( _chancesOfWinningCurrentItem / 3f, 0 ) );
+					_chancesOfWinningCurrentItem = Mathf.RoundToInt( Mathf.Max( (int)entry.ChancesOfWinning / 3f, 0 ) );
 				}else{
 					_chancesOfWinningCurrentItem = (int)entry.ChancesOfWinning;
 				}
@@ -168,6 +168,9 @@ namespace WelbeVel.SpinTheWheel
 			// Ticks are stored as a string because the preferences only hold int for numbers,
 			// which is too small for a long.
 			SecurePlayerPrefs.SetString ("SpinTheWheel_NextFreeSpin", _NextFreeSpin.ToString ());
+
+			if (doSaveSpin)
+				SaveSpin();
 		}
 
 		public virtual void Load(bool doLoadSpin = true)
@@ -182,6 +185,9 @@ namespace WelbeVel.SpinTheWheel
 			// A missing value or "0" means no timer. Any other non-numeric value makes long.Parse
 			// throw.
 			_NextFreeSpin = !string.IsNullOrEmpty(nextFreeSpinStr) && nextFreeSpinStr != "0" ? long.Parse (nextFreeSpinStr) : 0;
+
+			if (doLoadSpin)
+				LoadSpin();
 		}
 
 

@@ -107,7 +107,7 @@ namespace WelbeVel.SpinTheWheel
             {
                 tweeners[0] = Overlay.DOColor(overlayColorOn, OverlayDuration).SetEase(OverlayEase).SetUpdate(true);
             }
-            if (tweeners[1] != null && WinningItem != null)
+            if (WinningItem != null)
             {
                 tweeners[1] = WinningItem.transform.DOScale(EndScale, ScaleDuration).SetEase(scaleEase).SetUpdate(true);
             }

@@ -158,10 +158,11 @@ namespace WelbeVel.TimeTools
                 int serverDayDifference = timespan.Days;
 
                 //internet is on
-                //All went well
+                //Server says under a day passed: the device clock was moved forward
                 if (serverTime != default(DateTime) && serverDayDifference < OneDay)
                 {
-                    UpdateTime(timespan.Days, timeNow, true);
+                    UpdateTime(timespan.Days, serverTime, true);
+                    _tamperedWithTime = true;
                     _minutesSindsLastRecheck = 0;
                     return;
                 }
@@ -169,7 +170,7 @@ namespace WelbeVel.TimeTools
                 //No response from server
                 if (serverTime == default(DateTime))
                 {
-                    UpdateTime(timespan.Days, timeNow, false);
+                    UpdateTime(dayDifference, timeNow, false);
                     _minutesSindsLastRecheck = 0;
                     return;
                 }

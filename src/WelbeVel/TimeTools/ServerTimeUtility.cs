@@ -99,7 +99,7 @@ namespace WelbeVel.TimeTools
 
         private int GetHours(DateTime first, DateTime second)
         {
-            return GetDifference(first, second).Hours;
+            return (int)GetDifference(first, second).TotalHours;
         }
 
         /// <summary>
@@ -110,8 +110,8 @@ namespace WelbeVel.TimeTools
         private bool IsAllowedToCheck()
         {
             if (_lastTimeChecked == DateTime.MinValue) return true;
-            // TimeSpan.Hours is the hour component in the range 0 to 23, not total hours. A gap of
-            // 25 hours gives 1, and an exact 24 hours gives 0, which blocks a new check.
+            // GetHours uses the total whole hours of the gap, so a gap of 25 hours gives 25 and
+            // an exact 24 hours gives 24.
             var hours = GetHours(_lastTimeChecked, DateTime.UtcNow);
             return Math.Abs(hours) > _hourLimit;
         }

@@ -62,6 +62,7 @@ namespace WelbeVel.UI
 			if(_unlocked == false && enable == true)
 			{
 				SecurePlayerPrefs.SetInt(name + "_TutorialUI", 1);
+				_unlocked = true;
 				AnalyticsManager.CreateScreen(name + " Tutorial finish");
 			}
 

@@ -264,7 +264,7 @@ namespace WelbeVel.UI
 		public virtual void OnPointerClick(PointerEventData eventData)
 		{
 			// A toggle flips Selected before the behaviours run, so they see the new state.
-			if (_toggle)
+			if (_toggle && Interactable)
 			{
 				Selected = !Selected;
 			}

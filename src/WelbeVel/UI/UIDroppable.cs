@@ -98,10 +98,10 @@ namespace WelbeVel.UI
             Vector2 startPosition = moveTarget.transform.position;
 
             float startTime = Time.time;
-            // This measures this transform against its own position, so it is zero at the start.
-            float journeyLength = Vector3.Distance(transform.position, lastPosition);
+            // Distance from where moveTarget starts to this transform.
+            float journeyLength = Vector2.Distance(startPosition, lastPosition);
 
-            while ((Vector2)transform.position != lastPosition )
+            while ((Vector2)moveTarget.transform.position != lastPosition )
             {
                 float distCovered = (Time.time - startTime);
                 float fractionOfJourney = distCovered / journeyLength;

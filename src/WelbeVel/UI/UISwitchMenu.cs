@@ -86,11 +86,11 @@ namespace WelbeVel.UI
                 return;
 
             // Placeholders: {Current} is the one-based index, so index 0 shows "1"; {Total} is
-            // MaxSelection; {CurrentName} is the current menu's name. Throws if CurrentMenu is
-            // still null.
+            // MaxSelection; {CurrentName} is the current menu's name, or empty while CurrentMenu
+            // is still null.
             string expression = pageExpressionInfo.PageExpression.Replace("{Current}", (index + 1).ToString());
             expression = expression.Replace("{Total}", MaxSelection.ToString());
-            expression = expression.Replace("{CurrentName}", CurrentMenu.name);
+            expression = expression.Replace("{CurrentName}", CurrentMenu != null ? CurrentMenu.name : string.Empty);
             pageExpressionInfo.PageText.text = expression;
         }
 

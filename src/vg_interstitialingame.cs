@@ -87,6 +87,8 @@ public class vg_interstitialingame : MonoBehaviour {
 		string[] linkcommand = blink.Split (new string[]{ ":" }, System.StringSplitOptions.None);
 		if (linkcommand [0] == "IAP") {
 			Debug.Log ("show inapp -> "+linkcommand[1]);
+		} else {
+			Application.OpenURL (blink);
 		}
 		closenow ();
 	}

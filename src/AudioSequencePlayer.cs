@@ -101,10 +101,10 @@ public class AudioSequencePlayer : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// These are static events, so handlers must be removed here to match the subscriptions made in
-	/// Awake.
+	/// These are static events, so handlers must be removed when destroyed to match the subscriptions
+	/// made in Awake.
 	/// </summary>
-	void OnDisable()
+	void OnDestroy()
 	{
 		MissionEvents.OnMissionFail -= FadeOut;
 		MissionEvents.OnMissionComplete -= FadeOut;

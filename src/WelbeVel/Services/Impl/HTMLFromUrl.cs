@@ -47,7 +47,7 @@ namespace WelbeVel.Services.Impl
                         using (StreamReader streamReader = new StreamReader(httpWebResponse.GetResponseStream()))
                         {
                             char[] data = new char[CharsLimit];
-                            streamReader.Read(data, 0, data.Length);
+                            streamReader.ReadBlock(data, 0, data.Length);
                             foreach (char chr in data)
                             {
                                 html += chr.ToString();

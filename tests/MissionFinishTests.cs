@@ -237,6 +237,25 @@ public class MissionFinishTests : EngineTest
         Assert.True(LoadInScenes.Instance.ShowAdvertisement);
     }
 
+    [Fact]
+    public void RestartingADailyMissionPlayedAfterASpecialMissionReloadsTheDailyMissionsOwnScenes()
+    {
+        Menu();
+        EventManager.SetSpecialMission(2);
+        LoadInScenes.Instance.StartScenesSpecial();
+        Loaded("SpecialMission2");
+        EventManager.LoadMenu();
+        Loaded("GUI");
+        LoadInScenes.Instance.LoadDailyMission(3);
+        Loaded("CampaignBaltics", "Mission3");
+
+        EventManager.RestartMission();
+
+        Loaded("CampaignBaltics", "Essentials", "Mission3");
+        Assert.False(SceneManager.GetSceneByName("SpecialMission2").isLoaded);
+        Assert.False(SceneManager.GetSceneByName("CampaignBulge").isLoaded);
+    }
+
     /// A mission object with its data asset and one objective: destroy the given number of easy targets.
     static MissionDestructibles DestroyObjective(MonoBehaviour mission, ScriptableObject data, int required)
     {

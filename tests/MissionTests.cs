@@ -207,6 +207,23 @@ public class MissionTests : EngineTest
         Assert.Equal(wonFirst ? (1, 0) : (0, 1), (completed, failed));
     }
 
+    [Fact]
+    public void AMissionWhoseOnlyObjectiveIsMetAtStartCompletesOnceAndIgnoresALaterDeath()
+    {
+        Level(0);
+        var targets = Destructibles<MissionDestructibles>(1);
+        MissionScene(new[] { Condition(ConditionType.DestroyTargets, d => { d.Destructibles = new[] { targets }; d.RequiredTargets = 0; }) });
+        Runner.Step(3);
+        Assert.Equal(1, completed);
+        Assert.False(Logged("ArgumentOutOfRange"));
+
+        EventManager.PlayerKilled();
+        Runner.Step();
+
+        Assert.Equal((1, 0), (completed, failed));
+        Assert.False(Logged("MISSION FAIL"));
+    }
+
     [Theory]
     [InlineData(0, 0.5f)]
     [InlineData(2, 1f)]

@@ -206,6 +206,20 @@ public class RewardTests : EngineTest
         Assert.Equal(5, Account.Instance.HardCurrency);
     }
 
+    [Fact]
+    public void ATimeCheckAfterTheCalendarOpensDoesNotGrantTheDayAgain()
+    {
+        DailyRewardModel.OnRewardClaimed = null;
+        TimeEvents.OnCheckResult = null;
+        DailyCard[] cards = Calendar(DateTime.Now.AddDays(-1));
+        TimeEvents.OnCheckResult(TimeEvents.GetLastTimeCheck());
+        TimeEvents.OnCheckResult = null;
+        ClickAll(cards);
+        Assert.Equal(1, PlayerPrefs.GetInt("REWARDED_DAY_PREFIX"));
+        Assert.Equal(100, Account.Instance.SoftCurrency);
+        Assert.Equal(0, Account.Instance.HardCurrency);
+    }
+
     /// The store with the gem mine and a spin pack, as Resources "WelbeVel/IAP" holds them.
     static void Store()
     {
@@ -392,6 +406,18 @@ public class RewardTests : EngineTest
         Assert.Equal(paid, SecurePlayerPrefs.GetInt("CollectedRewards"));
     }
 
+    [Fact]
+    public void TappingAGemMilestoneTwiceBeforeItsClaimRunsCountsItOnce()
+    {
+        GemMineCollectedGems.CollectedGems = GemMineCollectedGems.CollectedRewards = 0;
+        GemMineCollectedGems.AddCollectedGem(35);
+        GameObject card = Milestones().GetComponentInChildren<GemMineCollectButton>().gameObject;
+        UIInput.Click(card);
+        UIInput.Click(card);
+        Runner.RunSeconds(8);
+        Assert.Equal(1, SecurePlayerPrefs.GetInt("CollectedRewards"));
+    }
+
     [Theory]
     [InlineData(false)]
     [InlineData(true)]
@@ -459,5 +485,18 @@ public class RewardTests : EngineTest
         Assert.Equal(100, Account.Instance.SoftCurrency);
         Assert.Equal(3, wheel.SpinCount);
         Assert.Equal(3, SecurePlayerPrefs.GetInt("SpinTheWheel_SpinCount"));
+    }
+
+    [Fact]
+    public void SpinWheelKeepsItsSpinsAcrossARestartAndAddsTheNewDaysFreeSpin()
+    {
+        SpinTheWheelBase wheel = null;
+        Runner.Build(() => wheel = new GameObject("Wheel").AddComponent<SpinTheWheelBase>());
+        wheel.AddFreeSpin(2);
+        int spins = wheel.SpinCount;
+
+        Restart();
+        Runner.Build(() => wheel = new GameObject("Wheel").AddComponent<SpinTheWheelBase>());
+        Assert.Equal(spins + 1, wheel.SpinCount);
     }
 }

@@ -152,6 +152,21 @@ public class AITests : EngineTest
     }
 
     [Fact]
+    public void TankFireWithAllGunsFiresEveryGunSlotSoTheSplitDamageAddsUpToTheFullVolley()
+    {
+        Mission();
+        Database.Instance.Tanks[0].Prefab.GetComponent<ShipObject>().ShipData.GunSlots.Add(new ShipDataObject.GunSlot
+            { SlotType = SlotType.MainGunsA2, UpgradeGunNames = new[] { "Cannon" }, Locations = { new Vector3(0, 1, -1) }, YRotation = { 0 }, RotationLimit = { Vector2.zero } });
+        Health player = Player(new Vector3(30, 0, 0));
+        EnemyTankAI tank = Tank<EnemyTankAI>(Vector3.zero, GunTree(player.gameObject));
+
+        Runner.RunSeconds(2.5f);
+
+        Assert.Equal(2, tank.Fireables.Count);
+        Assert.Equal(70f, player.CurrentHealth);
+    }
+
+    [Fact]
     public void TankAttackPicksTheNearestTaggedTargetAndFiresThroughTheListener()
     {
         Mission();
@@ -179,6 +194,33 @@ public class AITests : EngineTest
             Assert.Same(tank.transform, shells[0].shipOrigin);
         }
         finally { EventManager.OnRequestSpawnProjectile -= spawn; }
+    }
+
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void AttackTasksTurnToTheRemainingTaggedTargetOnceTheNearestIsDestroyed(bool ship)
+    {
+        Mission();
+        var allies = new List<GameObject>();
+        foreach (Vector3 at in new[] { new Vector3(-10, 0, 0), new Vector3(0, 0, -20) })
+        {
+            GameObject ally = new GameObject("Ally") { tag = "Ally" };
+            ally.transform.position = at;
+            ally.AddComponent<BoxCollider>();
+            allies.Add(ally);
+        }
+        Task attack = ship
+            ? new ShipAttack { useTags = true, targetTag = "Ally", returnedObject = Var<SharedGameObject>("Attacked") }
+            : new TankAttack { useTags = true, targetTag = "Ally", maximalAttackDistance = 900, returnedObject = Var<SharedGameObject>("Attacked") };
+        EnemyTankAI tank = Tank<EnemyTankAI>(Vector3.zero, Tree(attack));
+        Runner.RunSeconds(0.5f);
+
+        Object.Destroy(allies[0]);
+        Runner.RunSeconds(1f);
+
+        Assert.Same(allies[1], tank.GetComponentInChildren<BehaviorTree>().GetVariable("Attacked").GetValue());
+        Assert.Equal(180f, tank.Fireables[0].Guns[0].transform.eulerAngles.y, 1f);
     }
 
     [Fact]

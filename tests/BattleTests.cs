@@ -113,6 +113,23 @@ public class BattleTests : EngineTest
     }
 
     [Fact]
+    public void ShellOnAFourPointPathFliesToItsTarget()
+    {
+        PathShell shell = GameScenes.Build("PathShell", go => GameScenes.Add<PathShell>(go, p =>
+        {
+            p.Path = go.AddComponent<DG.Tweening.DOTweenPath>();
+            p.Path.wps.AddRange(new[] { new Vector3(25, 6, 0), new Vector3(50, 8, 0), new Vector3(75, 6, 0), new Vector3(100, 0, 0) });
+        })).GetComponent<PathShell>();
+        Transform gun = new GameObject("Gun").transform;
+        shell.SetBaseValues();
+
+        shell.SetProjectile(gun, new Vector3(0, 0, 50), 10, false);
+        Runner.RunSeconds(1);
+
+        Assert.Equal(new Vector3(0, 0, 50), shell.transform.position);
+    }
+
+    [Fact]
     public void PlayerHealthIsReportedAsAFractionAndItsDeathIsReportedOnce()
     {
         Mission();

@@ -283,6 +283,36 @@ public class PlayerTests : EngineTest
     }
 
     [Fact]
+    public void AGunDisabledAndEnabledAgainStillFiresOnTheFireButton()
+    {
+        Mission();
+        float fired = 0;
+        EventManager.OnGunsFired += f => fired = f;
+        Runner.Step(5);
+        PlayerFireable gun = Player.GetComponent<PlayerFireable>();
+
+        gun.enabled = false;
+        gun.enabled = true;
+        UIInput.Click(fire.gameObject);
+
+        Assert.Equal(1.5f, fired);
+    }
+
+    [Fact]
+    public void TheShellSplashesAnEnemyBesideTheOneItHits()
+    {
+        Mission();
+        Health target = null, beside = null;
+        Runner.Build(() => { target = Enemy(100); beside = Enemy(100); beside.transform.position = new Vector3(7, 0, 100); });
+        Runner.Step(5);
+
+        UIInput.Click(fire.gameObject);
+
+        Assert.True(Runner.RunUntil(() => target.CurrentHealth < 100, 2));
+        Assert.Equal(100 - 35, beside.CurrentHealth, 3);
+    }
+
+    [Fact]
     public void SideGunsFireByThemselvesAtAnEnemyInsideTheirSphere()
     {
         Mission(mainGun: false, sideGun: true);

@@ -160,6 +160,22 @@ public class GarageTests : EngineTest
         Assert.Equal(3, Account.Instance.CurrentShipIndex);
     }
 
+    [Fact]
+    public void AStatsBarEnabledAfterTheGaragePickedAShipShowsThatShipsValue()
+    {
+        BuildGarage();
+        ShipStatsUI late = null;
+        Runner.Build(() =>
+        {
+            late = new GameObject("ArmorBar").AddComponent<ShipStatsUI>();
+            (late.GarageMenu, late.SlotType) = (garage, UpgradeSlotType.Armor);
+            late.BarValue = new GameObject("Value").AddComponent<Text>();
+        });
+
+        Assert.Equal("20", late.BarValue.text);
+        Assert.False(Logged("NullReferenceException"));
+    }
+
     UpgradeItemUI BuildUpgrade(UpgradeSlotType slot)
     {
         UpgradeItemUI upgrade = null;

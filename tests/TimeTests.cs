@@ -124,6 +124,26 @@ public class TimeTests : EngineTest
     }
 
     [Fact]
+    public void BinarySaveCalledTwiceInARowWritesTheNewestData()
+    {
+        var save = new BinarySave<SaveData>("save.bin");
+        SaveData loaded = null;
+        save.OnLoaded = d => loaded = d;
+
+        save.Save(new SaveData { Gold = 25 });
+        save.Save(new SaveData { Gold = 40 });
+        save.Load();
+        var deadline = DateTime.UtcNow.AddSeconds(10);
+        while (loaded == null && DateTime.UtcNow < deadline)
+        {
+            System.Threading.Thread.Sleep(20);
+            save.Update();
+        }
+
+        Assert.Equal(40, loaded.Gold);
+    }
+
+    [Fact]
     public void SerializersRoundTripASavedObject()
     {
         var data = new SaveData { Gold = 7, Tanks = { "A", "B" } };

@@ -238,20 +238,7 @@ public class LoadInScenes : Singleton<LoadInScenes>
         else
         {
             SceneManager.UnloadSceneAsync("Mission" + dmNumber);
-            // The ranges must match LoadDailyMission's choice of base scene, or the wrong campaign
-            // scene is unloaded.
-            if (dmNumber < 11)
-            {
-                SceneManager.UnloadSceneAsync("CampaignBaltics");
-            }
-            else if (dmNumber < 18)
-            {
-                SceneManager.UnloadSceneAsync("CampaignElAlamein");
-            }
-            else
-            {
-                SceneManager.UnloadSceneAsync("CampaignBulge");
-            }
+            SceneManager.UnloadSceneAsync(GetDailyCampaignScene());
         }
     }
 
@@ -329,7 +316,7 @@ public class LoadInScenes : Singleton<LoadInScenes>
         }
         else if (isDailyMission)
         {
-            campaignScene = dmNumber < 11 ? "CampaignBaltics" : (dmNumber < 18 ? "CampaignElAlamein" : "CampaignBulge");
+            campaignScene = GetDailyCampaignScene();
         }
         if (!SceneManager.GetSceneByName(campaignScene).isLoaded)
         {
@@ -393,20 +380,7 @@ public class LoadInScenes : Singleton<LoadInScenes>
         asyncOperators.Clear(); // make sure the list is cleared
 
 
-        // The campaign scene is chosen by mission number, which differs from the GetCampaign
-        // mapping.
-        if (dmNumber < 11)
-        {
-            asyncOperators.Add(SceneManager.LoadSceneAsync("CampaignBaltics", LoadSceneMode.Single));
-        }
-        else if (dmNumber < 18)
-        {
-            asyncOperators.Add(SceneManager.LoadSceneAsync("CampaignElAlamein", LoadSceneMode.Single));
-        }
-        else
-        {
-            asyncOperators.Add(SceneManager.LoadSceneAsync("CampaignBulge", LoadSceneMode.Single));
-        }
+        asyncOperators.Add(SceneManager.LoadSceneAsync(GetDailyCampaignScene(), LoadSceneMode.Single));
 
         asyncOperators.Add(SceneManager.LoadSceneAsync("Essentials", LoadSceneMode.Additive));
 
@@ -441,6 +415,25 @@ public class LoadInScenes : Singleton<LoadInScenes>
         CurrentCampaign = GetCampaign(CurrentMission);
 
         LoadScenes();
+    }
+
+    /// <summary>
+    /// The campaign scene of the current daily mission. It is chosen by mission number, which
+    /// differs from the GetCampaign mapping; loading, restarting and unloading all use it.
+    /// </summary>
+    private string GetDailyCampaignScene()
+    {
+        if (dmNumber < 11)
+        {
+            return "CampaignBaltics";
+        }
+
+        if (dmNumber < 18)
+        {
+            return "CampaignElAlamein";
+        }
+
+        return "CampaignBulge";
     }
 
     /// <summary>

@@ -53,15 +53,9 @@ public class IsShipVisibleListener : MonoBehaviour {
 			return;
 		}
 
-		// Only the event matching VisibilityState is subscribed, so only that one is removed.
-		if (VisibilityState) 
-		{
-			curShip.BecameInVisible -= IsInvisible;
-		} 
-		else 
-		{
-			curShip.BecameVisible -= IsVisible;
-		}
+		// ToggleVisibility calls this after VisibilityState has flipped, so both are removed.
+		curShip.BecameInVisible -= IsInvisible;
+		curShip.BecameVisible -= IsVisible;
 	}
 	
 	private void ToggleVisibility()

@@ -129,6 +129,34 @@ public class BattleTests : EngineTest
         Assert.Equal(new Vector3(0, 0, 50), shell.transform.position);
     }
 
+    // Two far enemies share the ship pool: a placeholder that one recycled and the other took must not swap the first.
+    [Fact]
+    public void PooledShipModelSwapsOnlyTheEnemyThatHoldsIt()
+    {
+        Mission();
+        GameObject ship = Runner.NewPrefab("Ship"), placeholder = Runner.NewPrefab("Placeholder");
+        ship.AddComponent<IsShipVisible>();
+        placeholder.AddComponent<IsShipVisible>();
+        IsShipVisibleListener Enemy(string name) => GameScenes.Build(name, go =>
+        {
+            go.AddComponent<Health>();
+            GameScenes.Add<IsShipVisibleListener>(go);
+        }).GetComponent<IsShipVisibleListener>();
+        IsShipVisible Model(IsShipVisibleListener enemy) => enemy.GetComponentInChildren<IsShipVisible>();
+
+        IsShipVisibleListener first = Enemy("First"), second = Enemy("Second");
+        first.SetShipPrefabs(ship, placeholder, null);
+        Model(first).OnBecameVisible();
+        Runner.Step();
+        second.SetShipPrefabs(ship, placeholder, null);
+        Model(first).OnBecameInvisible();
+        Runner.Step();
+        Model(second).OnBecameVisible();
+
+        Assert.False(first.VisibilityState);
+        Assert.True(second.VisibilityState);
+    }
+
     [Fact]
     public void PlayerHealthIsReportedAsAFractionAndItsDeathIsReportedOnce()
     {

@@ -59,8 +59,7 @@ public class ShootingTutorial : UIPageSequence
 		EventManager.OnFireInput += OnFired;
 
 		// Empty specials get one charge so the steps can be played. The flags record this so the
-		// charges can be removed again at the end. Repair is granted only when Flamethrower was
-		// also empty.
+		// charges can be removed again at the end.
 		if (Account.Instance.SpecialPowerAmounts[SpecialType.Flamethrower] <= 0)
 		{
 			Account.Instance.SpecialPowerAmounts[SpecialType.Flamethrower] = 1;
@@ -73,8 +72,7 @@ public class ShootingTutorial : UIPageSequence
 
 		if (Account.Instance.SpecialPowerAmounts[SpecialType.Repair] <= 0)
 		{
-			if (torpedoWasEmpty)
-				Account.Instance.SpecialPowerAmounts[SpecialType.Repair] = 1;
+			Account.Instance.SpecialPowerAmounts[SpecialType.Repair] = 1;
 
 			RepairWasEmtpy = true;
 		}

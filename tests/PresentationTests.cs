@@ -273,10 +273,14 @@ public class PresentationTests : EngineTest
 
     static GameObject[] Pages(Transform parent, int count) => Enumerable.Range(0, count).Select(i => Panel("Page" + i, parent)).ToArray();
 
-    [Fact]
-    public void ShootingTutorialStepsOnFireTargetKillSpecialsAndRepairThenCompletesTheMission()
+    [Theory]
+    [InlineData(0)]
+    [InlineData(2)]
+    public void ShootingTutorialStepsOnFireTargetKillSpecialsAndRepairThenCompletesTheMission(int flamethrowers)
     {
         OpenMenu();
+        Account.Instance.SpecialPowerAmounts[SpecialType.Flamethrower] = flamethrowers;
+        Account.Instance.SpecialPowerAmounts[SpecialType.Repair] = 0;
         Transform hud = Hud();
         GameScenes.Build("GameCamera", go => { go.tag = "GameCamera"; go.AddComponent<GameCamera>().enabled = false; });
         GameObject player = PlayerTank();
@@ -289,6 +293,7 @@ public class PresentationTests : EngineTest
         {
             EventManager.RegisterPlayer(player.transform);
             Assert.False(hud.Find("Status").gameObject.activeSelf || hud.Find("NewControls/Power-Ups").gameObject.activeSelf);
+            Assert.Equal(1, Account.Instance.SpecialPowerAmounts[SpecialType.Repair]);
 
             EventManager.FireInput();
             EventManager.TargetChanged(player.transform);

@@ -72,6 +72,17 @@ public class TimeTests : EngineTest
         server.Dispose();
         new GameObject("Time").AddComponent<ProtectedTime>();
         Assert.True(ProtectedTime.IsTimeValid());
+        Assert.Equal(5, ProtectedTime.GetPlayTime());
+        Assert.InRange((ProtectedTime.GetUTCTime() - DateTime.UtcNow).TotalDays, 2.99, 3.01);
+    }
+
+    [Fact]
+    public void ProtectedTimeFirstSyncAcrossMidnightIsNotADayOff()
+    {
+        // Three days on, the server reads a minute past or before the midnight nearest the device's time of day.
+        TimeSpan time = DateTime.UtcNow.TimeOfDay;
+        server.Offset = TimeSpan.FromDays(3) + (time.TotalHours >= 12 ? TimeSpan.FromDays(1) + TimeSpan.FromMinutes(1) - time : -time - TimeSpan.FromMinutes(1));
+        new GameObject("Time").AddComponent<ProtectedTime>();
         Assert.InRange((ProtectedTime.GetUTCTime() - DateTime.UtcNow).TotalDays, 2.99, 3.01);
     }
 

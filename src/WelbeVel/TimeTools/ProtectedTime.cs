@@ -51,8 +51,8 @@ namespace WelbeVel.TimeTools
 
         public static long GetPlayTime()
         {
-            // Time.time counts only this session and is scaled time, so it stops while timeScale
-            // is 0.
+            // The saved total plus Time.time, which counts only this session and is scaled time,
+            // so it stops while timeScale is 0.
             return Instance._totalPlayTime + (long)Time.time;
         }
 
@@ -83,6 +83,7 @@ namespace WelbeVel.TimeTools
 
 
                 _currentTime = new DateTime(_timeProtectorData.Time);
+                _totalPlayTime = _timeProtectorData.TotalPlayTime;
 
                 // Forced, so the first load always asks the server.
                 LoadServerTime(true);
@@ -94,6 +95,7 @@ namespace WelbeVel.TimeTools
             if (_timeProtectorData != null)
             {
                 _timeProtectorData.Time = _currentTime.Ticks;
+                _timeProtectorData.TotalPlayTime = _totalPlayTime + (long)Time.time;
             }
 
             SecurePlayerPrefs.SetString("ProtectorTimeData", SerializeToString.XmlSerializeToString(_timeProtectorData));
@@ -149,12 +151,12 @@ namespace WelbeVel.TimeTools
                         DateTime serverDay = new DateTime(result.Ticks);
                         if (hadServerTime == false)
                         {
-                            // Compares only the time of day. Example: server 10:00:00 and device
-                            // 10:05:00 give an offset of +5 minutes, which is fixed once and
-                            // applied to every later server time.
-                            TimeSpan seconds = new TimeSpan(serverDay.Hour, serverDay.Minute, serverDay.Second);
-                            TimeSpan seconds2 = new TimeSpan(DateTime.UtcNow.Hour, DateTime.UtcNow.Minute, DateTime.UtcNow.Second);
-                            _timeProtectorData.TimeOffset = (seconds2 - seconds).Ticks;
+                            // Keeps the device's lead less whole days, within half a day either
+                            // way. Example: server 10:00:00 and device 10:05:00 give an offset of
+                            // +5 minutes, also across midnight, which is fixed once and applied to
+                            // every later server time.
+                            TimeSpan lead = DateTime.UtcNow - serverDay;
+                            _timeProtectorData.TimeOffset = (lead - TimeSpan.FromDays(Math.Round(lead.TotalDays))).Ticks;
                         }
 
                         _currentTime = serverDay.Add(new TimeSpan(_timeProtectorData.TimeOffset));

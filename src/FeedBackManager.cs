@@ -80,6 +80,12 @@ public class FeedBackManager : MonoBehaviour
         // Runs only after the last icon has been spawned, not after it arrives, so the remainder
         // is credited before the flying icons land.
         addLostCurrency(info);
+
+        // The deploy callback runs once, after all icons have deployed.
+        if (info.OnDeploy != null)
+        {
+            info.OnDeploy();
+        }
     }
 
     /// <summary>

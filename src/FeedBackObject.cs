@@ -115,12 +115,6 @@ public class FeedBackObject : PoolableItem
             OnArrive += arrive;
             _SaveOnArrive += arrive;
         }
-
-        // Deploy fires at once, while the icon is being created.
-        if (OnDeploy != null)
-        {
-            OnDeploy();
-        }
     }
 
     //------------------------------------

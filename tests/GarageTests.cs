@@ -361,14 +361,17 @@ public class GarageTests : EngineTest
         });
         int Balance() => type == FeedBackInfo.FeedBackType.Cash ? Account.Instance.SoftCurrency : Account.Instance.HardCurrency;
 
+        int deployed = 0;
         FeedBackManager.spawnFeedback(new FeedBackInfo().setType(type).setAmount((ulong)amount).setSpeed(40).setCurveOffsetX(5).setCurveOffsetY(3)
-            .setSpread(0).setLimitFeedback(true).setLimitAmount(20).setTimeBetweenDeploy(0.1f));
+            .setSpread(0).setLimitFeedback(true).setLimitAmount(20).setTimeBetweenDeploy(0.1f).addOnDeployCallback(() => deployed++));
         Assert.Equal(0, Balance());
         Runner.RunSeconds(0.5f);
         Assert.InRange(Balance(), 1, amount - 1);
+        Assert.Equal(0, deployed);
         Assert.True(Runner.RunUntil(() => Balance() == amount, 10));
         Runner.RunSeconds(1);
         Assert.Equal(amount, Balance());
+        Assert.Equal(1, deployed);
     }
 
     [Theory]

@@ -53,8 +53,7 @@ public class LevelManager : MonoBehaviour
     protected List<int> _difficultyUnlocked = new List<int>();
 
     /// <summary>
-    /// Read through GetSpecialDifficultyUnlocked but never written in this class, so after Load it
-    /// only holds what was saved before.
+    /// Indexed by special mission number, as _difficultyUnlocked is by mission.
     /// </summary>
     protected List<int> _specialDifficultyUnlocked = new List<int>();
 
@@ -254,9 +253,15 @@ public class LevelManager : MonoBehaviour
         {
             // Save level completion.
             PlayerPrefs.SetInt("CompletedSpecial" + WelbeVel.Singleton<LoadInScenes>.Instance.CurrentSpecialMission + "Difficulty" + WelbeVel.Singleton<LoadInScenes>.Instance.Difficulty, 1);
-            // This writes into the campaign difficulty list using the campaign state, not the
-            // special-mission index.
-            UnlockedDifficulty(WelbeVel.Singleton<LoadInScenes>.Instance.CurrentSpecialMission, (DifficultyType)WelbeVel.Singleton<LoadInScenes>.Instance.Difficulty);
+            // The special mission's own entry unlocks the next difficulty; the list is padded
+            // with zeros so that the mission number is a valid index.
+            int special = WelbeVel.Singleton<LoadInScenes>.Instance.CurrentSpecialMission;
+            for (var i = _specialDifficultyUnlocked.Count; i < special + 1; i++)
+            {
+                _specialDifficultyUnlocked.Add(0);
+            }
+            _specialDifficultyUnlocked[special] = Mathf.Max(_specialDifficultyUnlocked[special], WelbeVel.Singleton<LoadInScenes>.Instance.Difficulty + 1);
+            PlayerPrefs.SetString("SpecialDifficultyUnlocked", WelbeVel.Serialize.SerializeToString.XmlSerializeToString(_specialDifficultyUnlocked));
         }
 
         // Increase room to ask for ratings

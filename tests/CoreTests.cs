@@ -169,6 +169,7 @@ public class CoreTests : EngineTest
     public void ASpecialMissionPickedInTheMenuLoadsAndItsWinRecordsSpecialProgress(int special, int unlocked)
     {
         OpenMenu();
+        EventManager.SetMission(3);
         var relay = new GameObject("Selection").AddComponent<LoadInScenesEvents>();
 
         Click("Special" + special, () => relay.SpecialMission(special));
@@ -181,6 +182,7 @@ public class CoreTests : EngineTest
         Assert.Equal(1, PlayerPrefs.GetInt("CompletedSpecial" + special + "Difficulty0", 0));
         Assert.False(LevelManager.IsLevelCompleted(1, 0));
         Assert.Equal((1, unlocked), (LevelManager.Instance.UnlockedLevels, LevelManager.Instance.UnlockedSpecialMissions));
+        Assert.Equal((0, 1), (LevelManager.Instance.GetDifficultyUnlocked(3), LevelManager.Instance.GetSpecialDifficultyUnlocked(special)));
     }
 
     [Fact]

@@ -111,6 +111,8 @@ public class RewardTests : EngineTest
         var data = ScriptableObject.CreateInstance<DailyRewardsData>();
         data.Days.Add(Reward<GoldReward>("gold", 50));
         data.Days.Add(Reward<MoneyReward>("cash", 70));
+        data.Days.Add(Reward<GoldReward>("gold2", 3));
+        data.Days.Add(Reward<MoneyReward>("cash2", 9));
         DailyRewardCollectButton prefab = Card(Runner.NewPrefab("Card"));
         DailyRewardsUI ui = null;
         Runner.Build(() =>
@@ -154,6 +156,13 @@ public class RewardTests : EngineTest
         ClickCard(1);
         Assert.Equal(50, Account.Instance.HardCurrency);
         Assert.Equal(70, Account.Instance.SoftCurrency);
+
+        // The next cycle goes on with the third day's reward.
+        SetClock(Day1.AddDays(2).AddMinutes(2));
+        ui.gameObject.SetActive(false);
+        ui.gameObject.SetActive(true);
+        ClickCard(0);
+        Assert.Equal(53, Account.Instance.HardCurrency);
     }
 
     /// The second daily reward (GamerServices): cards are claimed through their own buttons.

@@ -28,7 +28,7 @@ namespace WelbeVel.DailyReward
 
             // Once day is at or past Days.Count, this loop adds nothing and the whole cycle is
             // random.
-            for (int i = day, j = Mathf.Min(total, Days.Count); i < j; i++)
+            for (int i = day, j = Mathf.Min(day + total, Days.Count); i < j; i++)
             {
                 if (Days[i].CanGenerateRewards())
                 {

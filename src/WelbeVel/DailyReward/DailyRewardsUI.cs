@@ -127,11 +127,11 @@ namespace WelbeVel.DailyReward
 
             if (claimedEverything)
             {
-                // The new cycle is generated from the old Day before Day moves forward. For
-                // example, with MaxDays 5, Day 0 becomes 6.
-                _saveData.GenerateRewards = DailyRewardsData.GenerateRewards(_saveData.Day, MaxDays + 1);
-
+                // Day moves forward before the new cycle is generated from it. For example, with
+                // MaxDays 5, Day 0 becomes 6.
                 _saveData.Day += MaxDays + 1;
+
+                _saveData.GenerateRewards = DailyRewardsData.GenerateRewards(_saveData.Day, MaxDays + 1);
                 unlocked = true;
                 _needsASave = true;
                 

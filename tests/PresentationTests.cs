@@ -271,6 +271,26 @@ public class PresentationTests : EngineTest
         return player;
     }
 
+    [Fact]
+    public void FadingImageFadesInWaitsItsEndDelayThenFadesOutAndHides()
+    {
+        Image image = null;
+        GameObject popup = GameScenes.Build("Popup", go =>
+        {
+            image = Panel("Image", go.transform).AddComponent<Image>();
+            image.color = Color.clear;
+            GameScenes.Add<WelbeVel.Effects.FadeInFadeOutImage>(go, f => (f.Graphics, f.EndColor) = (new Graphic[] { image }, Color.clear));
+        });
+
+        Runner.RunSeconds(1.1f);
+        Assert.Equal(1f, image.color.a, 3);
+        Runner.RunSeconds(4.8f);
+        Assert.True(popup.activeSelf);
+        Assert.Equal(1f, image.color.a, 3);
+        Runner.RunSeconds(1.3f);
+        Assert.False(popup.activeSelf);
+    }
+
     static GameObject[] Pages(Transform parent, int count) => Enumerable.Range(0, count).Select(i => Panel("Page" + i, parent)).ToArray();
 
     [Theory]

@@ -42,7 +42,7 @@ namespace WelbeVel.Effects
 			{
 				Tween tween = Graphics[i].DOColor(StartColor, StartFadeDuration);
 				tween.SetEase(StartEase);
-				tween.SetDelay(StartFade);
+				tween.SetDelay(StartFadeDelay);
 				tween.OnComplete(OnStartFadeComplete);
 				tweens.Add(tween);
 			}
@@ -54,7 +54,7 @@ namespace WelbeVel.Effects
 			{
 				Tween tween = Graphics [i].DOColor (EndColor, EndFadeDuration);
 				tween.SetEase(EndEase);
-				tween.SetDelay(EndFade);
+				tween.SetDelay(EndFadeDelay);
 				// Every graphic's end tween deactivates the object. With several graphics, the
 				// first to finish disables it, and OnDisable then kills the rest.
 				tween.OnComplete(() => { gameObject.SetActive(false); });

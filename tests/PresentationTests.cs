@@ -291,6 +291,28 @@ public class PresentationTests : EngineTest
         Assert.False(popup.activeSelf);
     }
 
+    [Fact]
+    public void DraggedItemMadeUninteractableStopsFollowingOnRelease()
+    {
+        UIDraggable item = null;
+        GameScenes.Build("Board", go =>
+        {
+            GameObject camera = new GameObject("Camera") { tag = "MainCamera" };
+            camera.AddComponent<Camera>().transform.position = new Vector3(0, 0, -10);
+            item = Panel("Item", go.transform).AddComponent<UIDraggable>();
+        });
+        Vector2 pointer = Camera.main.WorldToScreenPoint(item.transform.position);
+        UIInput.Down(item.gameObject, pointer);
+        Runner.Step();
+        item.Interactable = false;
+        UIInput.Up(item.gameObject, pointer);
+        Runner.Step();
+
+        item.transform.position = new Vector3(5, 5, 0);
+        Runner.Step(2);
+        Assert.Equal(new Vector3(5, 5, 0), item.transform.position);
+    }
+
     static GameObject[] Pages(Transform parent, int count) => Enumerable.Range(0, count).Select(i => Panel("Page" + i, parent)).ToArray();
 
     [Theory]

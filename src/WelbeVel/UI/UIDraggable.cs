@@ -107,11 +107,10 @@ namespace WelbeVel.UI
             if (Interactable)
             {
                 base.OnPointerUp(eventData);
-
-                // Only cleared while Interactable; turning Interactable off during a drag leaves
-                // the coroutine running.
-                pointerDown = false;
             }
+
+            // Cleared even when Interactable was turned off during the drag, so the coroutine ends.
+            pointerDown = false;
         }
 
         private IEnumerator SetDraggedPosition(PointerEventData eventData)

@@ -221,8 +221,7 @@ public class Account : Singleton<Account>
     public Dictionary<SpecialType, int> SpecialPowerAmounts = new Dictionary<SpecialType, int>();
 
     /// <summary>
-    /// Load runs here, so Load must not run twice, because Dictionary.Add throws on an existing
-    /// key.
+    /// Load runs here, and again after a lazy Load from a control property read before Awake.
     /// </summary>
     protected override void Awake()
     {
@@ -468,7 +467,7 @@ public class Account : Singleton<Account>
 
         for (int i = 0; i < Enum.GetValues(typeof(SpecialType)).Length; i++)
         {
-            SpecialPowerAmounts.Add((SpecialType)i, SecurePlayerPrefs.GetInt(((SpecialType)i).ToString(), 0));
+            SpecialPowerAmounts[(SpecialType)i] = SecurePlayerPrefs.GetInt(((SpecialType)i).ToString(), 0);
         }
     }
 

@@ -61,6 +61,20 @@ public class CoreTests : EngineTest
     }
 
     [Fact]
+    public void AControlReadBeforeTheAccountWakesDoesNotBreakItsLoad()
+    {
+        SecurePlayerPrefs.SetInt("Repair", 2);
+        Runner.Build(() =>
+        {
+            new GameObject("Account").AddComponent<Account>();
+            Assert.Equal(ControlType.Touch, Account.Instance.RotateControls);
+        });
+
+        Assert.Equal(2, Account.Instance.SpecialPowerAmounts[SpecialType.Repair]);
+        Assert.DoesNotContain(Runner.Logs, line => line.Contains("Exception"));
+    }
+
+    [Fact]
     public void DatabaseLoadsATankPrefabOnceAndKeepsIt()
     {
         OpenMenu();
